@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Runtime.InteropServices;
+using DynamicData;
+using Intromat.Graphics;
+using Intromat.Model.Compiler;
+using Intromat.Nodes.Code;
+using Intromat.PersistentModel;
+using Intromat.ViewModels;
+using Intromat.ViewModels.Editors;
+using Intromat.Views;
+using NodeNetwork.ViewModels;
+using ReactiveUI;
+using SharpDX.D3DCompiler;
+using SharpDX.Direct3D;
+using SharpDX.Direct3D11;
+using SharpDX.DXGI;
+using Splat;
+using Buffer = SharpDX.Direct3D11.Buffer;
+using Device = SharpDX.Direct3D11.Device;
+
+namespace Intromat.Nodes.Textures; 
+
+public class ShaderTextureNode : DxTextureNodeBase {
+    static ShaderTextureNode() {
+        Locator.CurrentMutable.Register(() => new CodeGenNodeView(), typeof(IViewFor<ShaderTextureNode>));
+    }
+
+    /// <summary>
+    /// Holds the latest compile and reflection messages. It is empty when the shader was created
+    /// successfully.
+    /// </summary>
+    public ISourceList<string> Errors { get; } = new SourceList<string>();
+    public StringExpressionEditorViewModel SourceEditor { get; } = new StringExpressionEditorViewModel {
+        CustomValue = @"
+cbuffer cb
+{
+    float f;
+}
+Texture2D t0;
+SamplerState ss;
+RWTexture2D<float4> o;
+[numthreads(16,16,1)]
+void main(uint3 i : SV_DispatchThreadID)
+{
+    float2 s;
+    o.GetDimensions(s.x, s.y);
+    float2 uv = i.xy/s;
+    float4 c = t0.SampleLevel(ss, uv, 0);
+    o[i.xy] = float4(c.xyz, 1);
+}"
+    };
+    public CodeGenInputViewModel<ITypedExpression<string>> Source { get; }
+
+    
+    private ComputeShader? _cs;
+    private readonly List<Buffer> _constantBuffers = new();
+    private readonly List<(NodeInputViewModel endpoint, InputDesc desc)> _customInputs = new();
+    private readonly Dictionary<string, object?> _inputValues = new();
+    private byte[]? _byteCode;
+    private TextureValue?[]? _customOutputs;
+
+    private readonly EndpointGroup _group;
+    
+    public ShaderTextureNode() {
+        Name = "Shader Texture";
+        _group = new EndpointGroup("Shader Texture");
+
+        Inputs.Add(Source = new CodeGenInputViewModel<ITypedExpression<string>>(EPortType.String) {
+            Name = "Source",
+            Group = _group,
+            Editor = SourceEditor
+        });
+
+        DxHost dxHost = Locator.Current.GetService<DxHost>();
+        // Source changes are handled on the render dispatcher because device resources and the
+        // immediate context are used there. Clearing _resourcesCreated makes UpdateFrame rebuild
+        // them.
+        Source.ValueChanged.ObserveOn(dxHost.RenderDispatcher)
+            .Subscribe(_ => {
+                _resourcesCreated = false;
+                UpdateFrame(dxHost.Device, dxHost.Device.ImmediateContext);
+            });
+    }
+
+    public record InputDesc(int ConstantBufferIndex, int Offset, Type VariableType, string Name);
+
+    public override NodeModelBase CreateModel() {
+        return new ShaderTextureModel();
+    }
+
+    public override void SaveModel(NodeModelBase model) {
+        base.SaveModel(model);
+        var mdl = (ShaderTextureModel) model;
+        mdl.Source = SourceEditor.CreateModel();
+        // Only inputs that have an inline editor are saved, keyed by name. Texture inputs get
+        // their value through connections, not editors. The dynamic cast lets the generic method
+        // infer the editor's type arguments at run time.
+        mdl.InputValues = _customInputs
+            .Where(i => i.endpoint.Editor != null)
+            .Select(i =>
+                new LiteralModelEntry {
+                    Key = i.endpoint.Name,
+                    Literal = CreateLiteralModel((dynamic)i.endpoint.Editor!)
+                })
+            .ToArray();
+    }
+
+    private TModel CreateLiteralModel<T, TValue, TModel>(ExpressionEditorBaseViewModel<T, TValue, TModel> editor)
+        where TValue : LiteralValueBase<T>, new()
+        where TModel : LiteralModelBase<T>, new() {
+        return editor.CreateModel();
+    }
+
+    public override void LoadModel(NodeModelBase model) {
+        base.LoadModel(model);
+        var mdl = (ShaderTextureModel) model;
+        SourceEditor.LoadModel(mdl.Source);
+
+        // Values are cached by input name and applied later, when CreateDeviceResources recreates
+        // the matching inputs from reflection. For that reason this loop must run before the call
+        // below.
+        foreach (LiteralModelEntry modelInputValue in mdl.InputValues)
+            _inputValues[modelInputValue.Key] = modelInputValue.Literal;
+
+        DxHost dxHost = Locator.Current.GetService<DxHost>();
+        // This is set before building, so a later UpdateFrame does not rebuild a second time.
+        _resourcesCreated = true;
+        CreateDeviceResources(dxHost.Device);
+    }
+
+    protected override void CreateDeviceResources(SharpDX.Direct3D11.Device device) {
+        // A recompile rebuilds every constant buffer from the new reflection, because sizes and
+        // layout may have changed.
+        foreach (Buffer cb in _constantBuffers)
+            cb.Dispose();
+        _constantBuffers.Clear();
+
+        ShaderFlags flags = 0;
+        flags |= ShaderFlags.Debug;
+
+        List<string> errors = new();
+        string source = Source.Value.Evaluate();
+        if (string.IsNullOrEmpty(source)) {
+            errors.Add("Shader is empty");
+        } else
+            try {
+                // Entry point "main" and profile cs_5_0 are fixed, so the user's shader must
+                // define main as a compute shader.
+                CompilationResult result = ShaderBytecode.Compile(source, "main", "cs_5_0", flags);
+                // Errors can surface either as a result message or as a CompilationException. Both
+                // feed the same error list.
+                if (result.HasErrors) {
+                    errors.Add(result.Message);
+                } else {
+                    _byteCode = result.Bytecode.Data;
+                    var reflection = new ShaderReflection(_byteCode);
+
+                    var newInputs = new List<InputDesc>();
+                    var newOutputs = new List<InputDesc>();
+
+                    // Walks every resource the compiled shader binds. Constant buffers become one
+                    // input per scalar or vector component, textures and samplers become inputs,
+                    // and 2D read-write textures become outputs. Any other resource kind adds an
+                    // error.
+                    for (int i = 0; i < reflection.Description.BoundResources; i++) {
+                        InputBindingDescription bindingDescription = reflection.GetResourceBindingDescription(i);
+                        switch (bindingDescription.Type) {
+                            case ShaderInputType.ConstantBuffer:
+                                ConstantBuffer constanteBufferReflection =
+                                    reflection.GetConstantBuffer(bindingDescription.Name);
+                                int constantBufferIndex = bindingDescription.BindPoint;
+                                int size = constanteBufferReflection.Description.Size;
+
+                                var bufferDesc = new BufferDescription(size,
+                                    ResourceUsage.Dynamic,
+                                    BindFlags.ConstantBuffer,
+                                    CpuAccessFlags.Write,
+                                    ResourceOptionFlags.None,
+                                    0);
+                                // Buffers are added in binding order, not by BindPoint. So
+                                // _constantBuffers[k] matches the k-th constant buffer met here,
+                                // which need not be slot k.
+                                _constantBuffers.Add(new Buffer(device, bufferDesc));
+
+                                for (int j = 0; j < constanteBufferReflection.Description.VariableCount; j++) {
+                                    ShaderReflectionVariable? variableReflection =
+                                        constanteBufferReflection.GetVariable(j);
+                                    ShaderTypeDescription variableTypeDescription = variableReflection.GetVariableType().Description;
+                                    Type? variableType = variableTypeDescription.Type switch {
+                                        ShaderVariableType.Float => typeof(float),
+                                        ShaderVariableType.Int => typeof(int),
+                                        ShaderVariableType.Bool => typeof(bool),
+                                        _ => null
+                                    };
+
+                                    if (variableType == null) {
+                                        errors.Add(
+                                            $"Constant buffer {bindingDescription.Name} at slot {constantBufferIndex} has a variable {variableReflection.Description.Name} with unsupported type {variableTypeDescription.Type}");
+                                        continue;
+                                    }
+
+                                    for (int c = 0; c < variableTypeDescription.ColumnCount; c++) {
+                                        string cName = "X" + c;
+                                        string name = variableTypeDescription.ColumnCount == 1
+                                            ? variableReflection.Description.Name
+                                            : variableReflection.Description.Name + "." + cName;
+                                        // Each vector component gets its own input at byte offset
+                                        // StartOffset + c * Size. For example, a float3 starting
+                                        // at offset 16 with Size 4 yields inputs at 16, 20 and 24,
+                                        // named "v.X0", "v.X1" and "v.X2". A single-column
+                                        // variable keeps its plain name.
+                                        newInputs.Add(new InputDesc(constantBufferIndex,
+                                            variableReflection.Description.StartOffset + c * variableReflection.Description.Size,
+                                            variableType, name));
+                                    }
+                                }
+
+                                break;
+                            case ShaderInputType.Texture:
+                                string textureName = bindingDescription.Name;
+                                // Texture and sampler inputs use ConstantBufferIndex -1 to mark
+                                // that they live outside any constant buffer. Offset then holds
+                                // the register bind point instead of a byte offset.
+                                newInputs.Add(new InputDesc(-1,
+                                    bindingDescription.BindPoint,
+                                    typeof(TextureValue),
+                                    textureName));
+                                break;
+                            case ShaderInputType.Sampler:
+                                string samplerName = bindingDescription.Name;
+                                newInputs.Add(new InputDesc(-1,
+                                    bindingDescription.BindPoint,
+                                    typeof(SamplerLiteralValue),
+                                    samplerName));
+                                break;
+                            case ShaderInputType.UnorderedAccessViewRWTyped:
+                                string uavName = bindingDescription.Name;
+                                if (bindingDescription.Dimension != ShaderResourceViewDimension.Texture2D)
+                                    errors.Add(
+                                        $"UAV {uavName} at slot {bindingDescription.BindPoint} has unsupported dimension {bindingDescription.Dimension}");
+                                else
+                                    newOutputs.Add(new InputDesc(-1,
+                                        bindingDescription.BindPoint,
+                                        typeof(TextureValue),
+                                        uavName));
+                                break;
+                            default:
+                                errors.Add(
+                                    $"Resource {bindingDescription.Name} at slot {bindingDescription.BindPoint} has unsupported type {bindingDescription.Type}");
+                                break;
+                        }
+                    }
+                    
+                    // At least one 2D read-write texture is required to produce the texture
+                    // output.
+                    if (newOutputs.Count == 0) {
+                        errors.Add("The shader doesn't contain any UAV suitable for the texture output");
+                    }
+
+                    // Inputs are kept as long as their name still appears in the new reflection.
+                    // This lets wired connections and edited values survive a recompile that
+                    // leaves a parameter in place. Removal runs backwards so RemoveAt does not
+                    // shift entries still to be visited.
+                    Inputs.Edit(inputs => {
+                        for (int i = _customInputs.Count - 1; i >= 0; i--) {
+                            (NodeInputViewModel existingInput, InputDesc existingInputDesc) = _customInputs[i];
+                            if (newInputs.All(inputDesc => inputDesc.Name != existingInput.Name)) {
+                                inputs.Remove(existingInput);
+                                _customInputs.RemoveAt(i);
+                            }
+                        }
+
+                        int maxTextureIndex = 0;
+                        foreach (InputDesc newInputDesc in newInputs) {
+                            NodeInputViewModel newInput;
+                            // Record equality compares index, offset, type and name. An input
+                            // whose name survived but whose offset or type changed fails this
+                            // test, so a second input with the same name is created beside the
+                            // kept one.
+                            if (_customInputs.Any(i => i.desc == newInputDesc)) {
+                                // already created - we don't have to do anything here
+                                continue;
+                            } else if (newInputDesc.VariableType == typeof(float)) {
+                                newInput = new CodeGenInputViewModel<ITypedExpression<float>>(EPortType.Float) {
+                                    Name = newInputDesc.Name,
+                                    Group = _group,
+                                    Editor = new FloatExpressionEditorViewModel {
+                                        MaxValue = 1
+                                    }
+                                };
+                                // Values restored by LoadModel are applied only when the stored
+                                // literal type matches the current variable type. After a type
+                                // change in the shader, the input starts from its editor default.
+                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
+                                    obj is FloatLiteralModel literalModel) {
+                                    ((FloatExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
+                                }
+                            } else if (newInputDesc.VariableType == typeof(int)) {
+                                newInput = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) {
+                                    Name = newInputDesc.Name,
+                                    Group = _group,
+                                    Editor = new IntegerExpressionEditorViewModel {
+                                        MaxValue = 100
+                                    }
+                                };
+                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
+                                    obj is IntLiteralModel literalModel) {
+                                    ((IntegerExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
+                                }
+                            } else if (newInputDesc.VariableType == typeof(bool)) {
+                                newInput = new CodeGenInputViewModel<ITypedExpression<bool>>(EPortType.Boolean) {
+                                    Name = newInputDesc.Name,
+                                    Group = _group,
+                                    Editor = new BooleanExpressionEditorViewModel()
+                                };
+                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
+                                    obj is BooleanLiteralModel literalModel) {
+                                    ((BooleanExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
+                                }
+                            } else if (newInputDesc.VariableType == typeof(TextureValue)) {
+                                newInput = new CodeGenInputViewModel<TextureValue>(EPortType.Texture) {
+                                    Name = newInputDesc.Name
+                                };
+                                // The texture bound at register 0 drives the width and height
+                                // editors, so the output size follows that input. A missing
+                                // texture reports 0.
+                                if (newInputDesc.Offset == 0) {
+                                    var singleTextureValueChanged = (CodeGenInputViewModel<TextureValue>) newInput;
+                                    WidthEditor.InputValueProvider = singleTextureValueChanged.ValueChanged.Select(input => input?.Width ?? 0);
+                                    HeightEditor.InputValueProvider = singleTextureValueChanged.ValueChanged.Select(input => input?.Height ?? 0);
+                                }
+                            } else if (newInputDesc.VariableType == typeof(SamplerLiteralValue)) {
+                                // maxTextureIndex is only accumulated here. It is not read
+                                // afterwards in this method.
+                                maxTextureIndex = Math.Max(maxTextureIndex, newInputDesc.Offset);
+                                newInput = new CodeGenInputViewModel<ITypedExpression<SamplerDesc>>(EPortType.None) {
+                                    Name = newInputDesc.Name,
+                                    Group = _group,
+                                    Editor = new SamplerEditorViewModel {
+                                        CustomValue = new SamplerDesc()
+                                    }
+                                };
+                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
+                                    obj is SamplerLiteralModel literalModel) {
+                                    ((SamplerEditorViewModel)newInput.Editor!).LoadModel(literalModel);
+                                }
+                            } else {
+                                // Descriptors of an unknown type are skipped. Nothing is added to
+                                // _customInputs or to the node inputs.
+                                continue;
+                            }
+
+                            _customInputs.Add((newInput, newInputDesc));
+                            inputs.Add(newInput);
+                        }
+                    });
+
+                    // Existing output view models are renamed in place rather than replaced, so
+                    // links to them are kept. Only the surplus at the end is removed, and missing
+                    // ones are appended.
+                    Outputs.Edit(outputs => {
+                        if (outputs.Count > newOutputs.Count) {
+                            // With no usable read-write texture, one output is still kept and
+                            // renamed "Output". This way the node always exposes at least one
+                            // port, even though compilation reports an error.
+                            if (newOutputs.Count == 0) {
+                                if(outputs.Count > 1)
+                                    outputs.RemoveRange(1, outputs.Count - 1);
+                                outputs[0].Name = "Output";
+                            } else {
+                                outputs.RemoveRange(newOutputs.Count, outputs.Count - newOutputs.Count);
+                            }
+                        }
+
+                        int i = 0;
+                        for (; i < newOutputs.Count; i++) {
+                            if (i >= outputs.Count)
+                                break;
+                            outputs[i].Name = newOutputs[i].Name;
+                        }
+                        
+                        for (; i < newOutputs.Count; i++) {
+                            InputDesc inputDesc = newOutputs[i];
+                            NodeOutputViewModel newOutput;
+                            if (inputDesc.VariableType == typeof(TextureValue))
+                                newOutput = new CodeGenOutputViewModel<TextureValue>(EPortType.Texture) {
+                                    Name = inputDesc.Name,
+                                };
+                            else {
+                                continue;
+                            }
+
+                            outputs.Add(newOutput);
+                        }
+
+                        // This is sized to the final output count. It must run after outputs are
+                        // added so there is one slot per output port.
+                        _customOutputs = new TextureValue[outputs.Count];
+                    });
+                }
+            } catch (SharpDX.CompilationException ex) {
+                errors.Add(ex.Message);
+            }
+
+            _cs?.Dispose();
+            // The shader object is only created when compilation and reflection produced no
+            // errors. On any error _cs becomes null, and _byteCode may still hold the last
+            // successful compile.
+            _cs = errors.Count == 0 ? new ComputeShader(device, _byteCode!) : null;
+
+            // Errors are replaced in one Edit so that observers see a single change, not a cleared
+            // list followed by the additions.
+            Errors.Edit(e => {
+                e.Clear();
+                e.AddRange(errors);
+            });
+        }
+
+    private void EnsureSamplerState(Device device, ref SamplerLiteralValue samplerLiteralValue) {
+            // The sampler state is rebuilt only when it is missing or when the address mode or
+            // filter differs from the editor value. Only AddressU is compared, since all three
+            // axes are always set to the same mode below.
+            if (samplerLiteralValue.SamplerState == null ||
+                samplerLiteralValue.SamplerState.Description.AddressU != samplerLiteralValue.Value.Address ||
+                samplerLiteralValue.SamplerState.Description.Filter != samplerLiteralValue.Value.Filter) {
+                SamplerStateDescription samplerDescription = SamplerStateDescription.Default();
+                samplerDescription.AddressU = samplerDescription.AddressV = samplerDescription.AddressW = samplerLiteralValue.Value.Address;
+                samplerDescription.Filter = samplerLiteralValue.Value.Filter;
+                samplerLiteralValue.SamplerState = new SamplerState(device, samplerDescription);
+            }
+        }
+}
