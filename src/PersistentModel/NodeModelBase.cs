@@ -20,6 +20,7 @@ public abstract class NodeModelBase
 	/// Every persisted root element and the default save namespace use this URI.
 	/// </summary>
 	public const string _namespace = "http://xmlns.example/intromat";
+	public const string XmlNamespace = _namespace;
 
 	public abstract CodeGenNodeViewModel CreateViewModel();
 }

@@ -1,5 +1,4 @@
 using DynamicData;
-using Intromat.Defintions;
 using NodeNetwork.Toolkit.ValueNode;
 using NodeNetwork.ViewModels;
 using ReactiveUI;

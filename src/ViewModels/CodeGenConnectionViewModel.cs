@@ -1,6 +1,5 @@
 using System.Reactive.Linq;
 using DynamicData;
-using Intromat.ViewModels.Nodes.CodeExpression.V3;
 using NodeNetwork.Toolkit.ValueNode;
 using NodeNetwork.ViewModels;
 using ReactiveUI;

@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using DynamicData;
 using DynamicData.Binding;
-using Intromat.Models;
 using Intromat.Nodes;
 using Intromat.ViewModels.Nodes;
 using Intromat.Views;

@@ -5,10 +5,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Intromat.Actions.Hierarchy;
-using Intromat.Actions.Texts;
-using Intromat.GraphEditor;
 using Intromat.Interfaces;
-using Intromat.ProjectManagement;
 using ReactiveUI;
 
 namespace Intromat.ViewModels

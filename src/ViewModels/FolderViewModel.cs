@@ -9,7 +9,6 @@ using DynamicData.Aggregation;
 using DynamicData.Alias;
 using DynamicData.Binding;
 using Intromat.Interfaces;
-using Intromat.Utilities.Extensions;
 using MoreLinq;
 using ReactiveUI;
 

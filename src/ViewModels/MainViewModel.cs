@@ -106,9 +106,9 @@ namespace Intromat.ViewModels
 
             LoadProject.Where((n) => n is not null).Subscribe((project) => Project = project);
 
-            SaveProject = ReactiveCommand.CreateFromTask(() =>
+            SaveProject = ReactiveCommand.CreateFromTask(async () =>
             {
-                return ProjectSerializer.SaveModel(Project);
+                await ProjectSerializer.SaveModel(Project);
             });
 
             SaveProjectAs = ReactiveCommand.CreateFromTask(() =>

@@ -5,6 +5,7 @@ using System.Windows.Interop;
 using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using SharpDX.Direct3D;
+using Device = SharpDX.Direct3D11.Device;
 using Intromat.Graphics;
 using Splat;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Reactive.Disposables;
-using Intromat.Graphics.DxHost;
 using Intromat.Pipelines;
 using Intromat.ViewModels;
 using Intromat.ViewModels.Previews;
