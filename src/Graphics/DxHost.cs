@@ -63,6 +63,7 @@ namespace Intromat.Graphics
             MainDispatcher = Dispatcher.CurrentDispatcher;
             // Each resolve builds a new pipeline bound to this device and its immediate context.
             Locator.CurrentMutable.Register(() => new DisplayTexturePipeline(device, context), typeof(DisplayTexturePipeline));
+            Locator.CurrentMutable.Register(() => new DisplayMeshPipeline(device, context), typeof(DisplayMeshPipeline));
         }
 
         private readonly ManualResetEvent _renderThreadStarted = new(false);

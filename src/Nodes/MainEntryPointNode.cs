@@ -36,6 +36,8 @@ namespace Intromat.Nodes
             };
             Inputs.Add(OnClickFlow);
 
+            // The node's preview shows the code compiled from the flow arriving at the entry point.
+            Preview = new CodePreviewViewModel(OnClickFlow.ValueChanged);
         }
 
         public override PersistentModel.NodeModelBase CreateModel()

@@ -58,7 +58,7 @@ class ProjectSerializer
 	{
 		foreach (var subFolderPath in Directory.EnumerateDirectories(folderPath))
 		{
-			var subFolderVm = new FolderViewModel(moduleVm, parent, Path.GetDirectoryName(folderPath)!);
+			var subFolderVm = new FolderViewModel(moduleVm, target, Path.GetFileName(subFolderPath));
 			await LoadFolder(mainVm, moduleVm, target, subFolderVm, subFolderPath);
 
 			target.Folders.Add(subFolderVm);
@@ -285,10 +285,26 @@ class ProjectSerializer
 	}
 
 	/// <summary>
-	/// Sub-folders are saved before files, depth-first.
+	/// Sub-folders are saved before files, depth-first. First the folder's .igraph and .hlsl files
+	/// and sub-folders that the tree no longer holds (deleted or renamed) are removed from disk;
+	/// names compare ignoring case, as Windows file names do.
 	/// </summary>
 	public static async Task SaveModel(FolderViewModel folderVm)
 	{
+		Directory.CreateDirectory(folderVm.FullPath);
+		foreach (var subFolderPath in Directory.GetDirectories(folderVm.FullPath))
+		{
+			if (!folderVm.Folders.Items.Any(f => string.Equals(f.FullPath, subFolderPath, StringComparison.OrdinalIgnoreCase)))
+				Directory.Delete(subFolderPath, true);
+		}
+
+		foreach (var filePath in Directory.GetFiles(folderVm.FullPath))
+		{
+			if (Path.GetExtension(filePath) is ".igraph" or ".hlsl"
+			    && !folderVm.Files.Items.Any(f => string.Equals(f.FullPath, filePath, StringComparison.OrdinalIgnoreCase)))
+				File.Delete(filePath);
+		}
+
 		foreach (var subFolderVm in folderVm.Folders.Items)
 		{
 			await SaveModel(subFolderVm);

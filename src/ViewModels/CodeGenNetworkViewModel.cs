@@ -116,7 +116,7 @@ namespace Intromat.ViewModels
 
 			// Ungroup and open are enabled only when exactly one node is selected and it is a
 			// group node, so the First() calls below always find a group.
-			var isGroupSelected = this.WhenAnyValue(vm => vm.SelectedNodes.CountChanged)
+			var isGroupSelected = this.WhenAnyObservable(vm => vm.SelectedNodes.CountChanged)
 			                          .Select(_ => SelectedNodes.Count == 1 &&
 			                                       SelectedNodes.Items.First() is GroupNodeViewModel);
 

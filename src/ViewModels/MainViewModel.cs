@@ -71,8 +71,8 @@ namespace Intromat.ViewModels
             var nodeTypes = assembly.ExportedTypes.Where((t) => typeof(CodeGenNodeViewModel).IsAssignableFrom(t) && !t.IsAbstract);
             foreach (var nodeType in nodeTypes)
             {
-                // Types in the Intromat.Nodes namespace are left out of the catalogue.
-                if (nodeType.Namespace == "Intromat.Nodes") continue;
+                // Types in the Intromat.Nodes namespace, and the group nodes (they need a subnet), are left out of the catalogue.
+                if (nodeType.Namespace == "Intromat.Nodes" || nodeType.Namespace == "Intromat.ViewModels.Nodes") continue;
                 NodeList.AddNodeType(() => (CodeGenNodeViewModel)Activator.CreateInstance(nodeType));
             }
 

@@ -102,18 +102,18 @@ namespace Intromat.ViewModels
 
         public void Purge(IFile file)
         {
-            // Keeps only the given file's items. Walking backwards keeps the indices valid across
+            // Drops the given file's items. Walking backwards keeps the indices valid across
             // RemoveAt.
             UndoStack.Edit(list =>
             {
                 for (var i = list.Count - 1; i >= 0; i--)
-                    if (list[i].File != file)
+                    if (list[i].File == file)
                         list.RemoveAt(i);
             });
             RedoStack.Edit(list =>
             {
                 for (var i = list.Count - 1; i >= 0; i--)
-                    if (list[i].File != file)
+                    if (list[i].File == file)
                         list.RemoveAt(i);
             });
             CommandManager.InvalidateRequerySuggested();

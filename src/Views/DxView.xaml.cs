@@ -101,6 +101,27 @@ namespace Intromat.Views
             // if we don't have to.
             CompositionTarget.Rendering -= CompositionTargetRendering;
         }
+
+        /// <summary>
+        /// Once per WPF render pass, hands the newest finished frame to the D3DImage.
+        /// </summary>
+        private void CompositionTargetRendering(object? sender, EventArgs e)
+        {
+            // Rendering can fire more than once for the same frame.
+            var renderingTime = ((RenderingEventArgs)e).RenderingTime;
+            if (renderingTime == _lastRender)
+                return;
+            _lastRender = renderingTime;
+
+            var frame = _nextFrame;
+            if (frame == IntPtr.Zero || !_d3dImage.IsFrontBufferAvailable)
+                return;
+
+            _d3dImage.Lock();
+            _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, frame, _supportRemoteDesktop);
+            _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
+            _d3dImage.Unlock();
+        }
         #endregion
 
         public void SetUpdateHandler(DxHost.RenderDelegate handler) {
@@ -343,7 +364,7 @@ namespace Intromat.Views
                             Flags = DepthStencilViewFlags.None,
                             Dimension = DepthStencilViewDimension.Texture2DMultisampled,
                             Texture2DMS = new DepthStencilViewDescription.Texture2DMultisampledResource()
-                            { UnusedField_NothingToDefine = 0 }
+                            { UnusedFieldNothingToDefine = 0 }
                         };
 
 

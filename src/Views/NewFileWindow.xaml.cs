@@ -74,7 +74,7 @@ namespace Intromat.Views
             if (MainViewModel == null)
                 return;
 
-            var module = MainViewModel.Explorer.CurrentModule;
+            var module = MainViewModel.Explorer.CurrentFolder.Module;
             var parent = MainViewModel.Explorer.CurrentFolder;
             // Any file type not handled here throws when it is selected.
             Result = (ESupportedFileTypes) Type.SelectedItem switch

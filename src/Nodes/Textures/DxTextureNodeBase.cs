@@ -95,6 +95,7 @@ namespace Intromat.Nodes.Textures
             _texDesc = new Texture2DDescription()
             {
                 ArraySize = 1,
+                MipLevels = 1,
                 Format = SharpDX.DXGI.Format.R16G16B16A16_Float,
                 BindFlags = BindFlags.ShaderResource | BindFlags.UnorderedAccess,
                 Usage = ResourceUsage.Default,
@@ -118,7 +119,7 @@ namespace Intromat.Nodes.Textures
             // here.
             int w = ((IntLiteralValue)Width.Value!).EvaluateDimension();
             int h = ((IntLiteralValue)Height.Value!).EvaluateDimension();
-            if (!(_texDesc.Width == w && _texDesc.Height == h) || textureValue == null)
+            if (!(textureValue?.Width == w && textureValue.Height == h))
             {
                 // The old texture and views are released before new ones replace them.
                 textureValue?.ShaderResourceView?.Resource?.Dispose();

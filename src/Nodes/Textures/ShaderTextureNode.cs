@@ -56,11 +56,12 @@ void main(uint3 i : SV_DispatchThreadID)
 
     
     private ComputeShader? _cs;
-    private readonly List<Buffer> _constantBuffers = new();
+    private readonly Dictionary<int, Buffer> _constantBuffers = new();
     private readonly List<(NodeInputViewModel endpoint, InputDesc desc)> _customInputs = new();
     private readonly Dictionary<string, object?> _inputValues = new();
     private byte[]? _byteCode;
     private TextureValue?[]? _customOutputs;
+    private List<InputDesc> _outputDescs = new();
 
     private readonly EndpointGroup _group;
     
@@ -134,7 +135,7 @@ void main(uint3 i : SV_DispatchThreadID)
     protected override void CreateDeviceResources(SharpDX.Direct3D11.Device device) {
         // A recompile rebuilds every constant buffer from the new reflection, because sizes and
         // layout may have changed.
-        foreach (Buffer cb in _constantBuffers)
+        foreach (Buffer cb in _constantBuffers.Values)
             cb.Dispose();
         _constantBuffers.Clear();
 
@@ -180,10 +181,9 @@ void main(uint3 i : SV_DispatchThreadID)
                                     CpuAccessFlags.Write,
                                     ResourceOptionFlags.None,
                                     0);
-                                // Buffers are added in binding order, not by BindPoint. So
-                                // _constantBuffers[k] matches the k-th constant buffer met here,
-                                // which need not be slot k.
-                                _constantBuffers.Add(new Buffer(device, bufferDesc));
+                                // Buffers are keyed by BindPoint, so each one is found by the
+                                // ConstantBufferIndex of its inputs and bound at that slot.
+                                _constantBuffers[constantBufferIndex] = new Buffer(device, bufferDesc);
 
                                 for (int j = 0; j < constanteBufferReflection.Description.VariableCount; j++) {
                                     ShaderReflectionVariable? variableReflection =
@@ -399,6 +399,7 @@ void main(uint3 i : SV_DispatchThreadID)
                         // This is sized to the final output count. It must run after outputs are
                         // added so there is one slot per output port.
                         _customOutputs = new TextureValue[outputs.Count];
+                        _outputDescs = newOutputs;
                     });
                 }
             } catch (SharpDX.CompilationException ex) {
@@ -418,6 +419,74 @@ void main(uint3 i : SV_DispatchThreadID)
                 e.AddRange(errors);
             });
         }
+
+    /// <summary>
+    /// Fills the constant buffers, binds the inputs and every UAV output, and runs the shader.
+    /// Without a compiled shader nothing runs and the outputs keep their contents.
+    /// </summary>
+    protected override unsafe void UpdateFrame(Device device, DeviceContext context) {
+        base.UpdateFrame(device, context);
+        if (_cs == null)
+            return;
+
+        // Each value is written at its byte offset in the buffer of its slot. An HLSL bool
+        // takes four bytes.
+        foreach ((int slot, Buffer buffer) in _constantBuffers) {
+            context.MapSubresource(buffer, 0, MapMode.WriteDiscard, SharpDX.Direct3D11.MapFlags.None, out SharpDX.DataStream stream);
+            byte* data = (byte*)stream.DataPointer;
+            foreach ((NodeInputViewModel endpoint, InputDesc desc) in _customInputs.Where(i => i.desc.ConstantBufferIndex == slot)) {
+                switch (endpoint) {
+                    case CodeGenInputViewModel<ITypedExpression<float>> f:
+                        *(float*)(data + desc.Offset) = f.Value.Evaluate();
+                        break;
+                    case CodeGenInputViewModel<ITypedExpression<int>> n:
+                        *(int*)(data + desc.Offset) = n.Value.Evaluate();
+                        break;
+                    case CodeGenInputViewModel<ITypedExpression<bool>> b:
+                        *(int*)(data + desc.Offset) = b.Value.Evaluate() ? 1 : 0;
+                        break;
+                }
+            }
+            context.UnmapSubresource(buffer, 0);
+            context.ComputeShader.SetConstantBuffer(slot, buffer);
+        }
+
+        // Texture and sampler inputs carry their register in Offset.
+        foreach ((NodeInputViewModel endpoint, InputDesc desc) in _customInputs) {
+            if (endpoint is CodeGenInputViewModel<TextureValue> texture) {
+                context.ComputeShader.SetShaderResource(desc.Offset, texture.Value?.ShaderResourceView);
+            } else if (endpoint is CodeGenInputViewModel<ITypedExpression<SamplerDesc>> { Value: SamplerLiteralValue sampler }) {
+                EnsureSamplerState(device, ref sampler);
+                context.ComputeShader.SetSampler(desc.Offset, sampler.SamplerState);
+            }
+        }
+
+        // Output ports are in UAV order. The first UAV writes Output; each further one writes a
+        // texture of its own, which its port hands on as a new value after every frame.
+        List<NodeOutputViewModel> outputs = Outputs.Items.ToList();
+        for (int i = 0; i < _outputDescs.Count; i++) {
+            TextureValue target = _output!;
+            if (i > 0) {
+                EnsureTexture(device, ref _customOutputs![i]);
+                target = _customOutputs[i]!;
+            }
+            context.ComputeShader.SetUnorderedAccessView(_outputDescs[i].Offset, target.UnorderedAccessView);
+        }
+
+        context.ComputeShader.Set(_cs);
+        // Each thread group covers 16x16 pixels, matching numthreads in the default source.
+        context.Dispatch(_texDesc.Width / 16, _texDesc.Height / 16, 1);
+
+        // Unbinding lets these textures be bound elsewhere without a read/write conflict.
+        foreach ((NodeInputViewModel endpoint, InputDesc desc) in _customInputs)
+            if (endpoint is CodeGenInputViewModel<TextureValue>)
+                context.ComputeShader.SetShaderResource(desc.Offset, null);
+        for (int i = 0; i < _outputDescs.Count; i++) {
+            context.ComputeShader.SetUnorderedAccessView(_outputDescs[i].Offset, null);
+            if (i > 0)
+                ((CodeGenOutputViewModel<TextureValue>)outputs[i]).Value = Observable.Return(new TextureValue(_customOutputs![i]!));
+        }
+    }
 
     private void EnsureSamplerState(Device device, ref SamplerLiteralValue samplerLiteralValue) {
             // The sampler state is rebuilt only when it is missing or when the address mode or

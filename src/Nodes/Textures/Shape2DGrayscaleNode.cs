@@ -110,8 +110,7 @@ namespace Intromat.Nodes.Textures
             Inputs.Add(SizeX = new CodeGenInputViewModel<ITypedExpression<float>>(EPortType.Float) { Name = "Size X", Group = group, Editor = SizeXEditor });
             Inputs.Add(SizeY = new CodeGenInputViewModel<ITypedExpression<float>>(EPortType.Float) { Name = "Size Y", Group = group, Editor = SizeYEditor });
             Inputs.Add(Angle = new CodeGenInputViewModel<ITypedExpression<float>>(EPortType.Float) { Name = "Angle", Group = group, Editor = AngleEditor });
-            // This input carries a bool expression even though its port type is Float.
-            Inputs.Add(Rotate45 = new CodeGenInputViewModel<ITypedExpression<bool>>(EPortType.Float) { Name = "Rotate 45°", Group = group, Editor = Rotate45Editor });
+            Inputs.Add(Rotate45 = new CodeGenInputViewModel<ITypedExpression<bool>>(EPortType.Boolean) { Name = "Rotate 45°", Group = group, Editor = Rotate45Editor });
         }
 
         /// <summary>

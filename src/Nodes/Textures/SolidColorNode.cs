@@ -32,8 +32,7 @@ namespace Intromat.Nodes.Textures
         {
             Name = "Solid Color";
             var group = new EndpointGroup("SolidColor");
-            // The red port is shown with the label "Input", unlike the other two channels.
-            Inputs.Add(Red = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) { Name = "Input", Group = group, Editor = RedEditor });
+            Inputs.Add(Red = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) { Name = "Red", Group = group, Editor = RedEditor });
             Inputs.Add(Green = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) { Name = "Green", Group = group, Editor = GreenEditor });
             Inputs.Add(Blue = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) { Name = "Blue", Group = group, Editor = BlueEditor });
         }

@@ -1,0 +1,39 @@
+using DynamicData;
+using Intromat.Interfaces;
+using Intromat.ViewModels;
+
+namespace Intromat.Actions.Hierarchy
+{
+    /// <inheritdoc />
+    public class DeleteFolderAction : IUndoItem
+    {
+        private readonly FolderViewModel _parent;
+        private readonly FolderViewModel _folder;
+
+        /// <summary>
+        /// A module's parent is the project, so a module given here fails the cast: modules are
+        /// deleted with DeleteModuleAction.
+        /// </summary>
+        public DeleteFolderAction(FolderViewModel folder)
+        {
+            File = folder.Module;
+            _parent = (FolderViewModel)folder.Parent;
+            _folder = folder;
+        }
+
+        public void Redo()
+        {
+            _parent.Folders.Remove(_folder);
+        }
+
+        /// <summary>
+        /// Puts back the same folder with all it holds.
+        /// </summary>
+        public void Undo()
+        {
+            _parent.Folders.Add(_folder);
+        }
+
+        public IFile File { get; }
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the NodeNetworkToolkit package (not served): own code written from the project's callers.
+using System;
+using System.Reactive.Linq;
+using NodeNetwork.ViewModels;
+using ReactiveUI;
+
+namespace NodeNetwork.Toolkit.ValueNode
+{
+    /// <summary>
+    /// Output that produces a stream of values; connected inputs subscribe to it.
+    /// </summary>
+    public class ValueNodeOutputViewModel<T> : NodeOutputViewModel
+    {
+        private IObservable<T> _value = null!;
+        private readonly ObservableAsPropertyHelper<T> _currentValue;
+
+        public ValueNodeOutputViewModel()
+        {
+            // Deferred: the streams may be cold and costly, so they are only run once CurrentValue is read.
+            this.WhenAnyValue(vm => vm.Value)
+                .Select(v => v ?? Observable.Return(default(T)!))
+                .Switch()
+                .ToProperty(this, vm => vm.CurrentValue, out _currentValue, deferSubscription: true);
+        }
+
+        /// <summary>
+        /// The values this output produces; null means no value yet.
+        /// </summary>
+        public IObservable<T> Value
+        {
+            get => _value;
+            set => this.RaiseAndSetIfChanged(ref _value, value);
+        }
+
+        /// <summary>
+        /// The latest value of the current Value stream.
+        /// </summary>
+        public T CurrentValue => _currentValue.Value;
+    }
+}
