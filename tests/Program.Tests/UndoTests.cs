@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Intromat.ViewModels;
 using Xunit;
 
@@ -21,16 +22,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void UndoItemRenamesThroughTheOverridingSetter()
+        public void UndoItemSetsThroughTheSetter()
         {
-            var module = NewModule("M");
-            FileViewModel document = new DocumentViewModel(null!, module, module, "Old");
-            var item = new UndoItem<FileViewModel, string>(module, document, file => file.Name, "Old", "New");
+            var module = NewModule("A");
+            var raised = new List<string?>();
+            module.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
 
-            item.Redo();
+            new UndoItem<ModuleViewModel, string>(module, module, vm => vm.Name, "A", "B").Redo();
 
-            // DocumentViewModel's override keeps the main network's name in step.
-            Assert.Equal("New", ((DocumentViewModel)document).MainNetwork.Name);
+            // Only the setter tells the tree that the name changed.
+            Assert.Equal(new[] { "Name" }, raised);
         }
 
         [Fact]

@@ -27,6 +27,11 @@ namespace Intromat.ViewModels.Nodes
         public GroupNodeViewModel() : base(NodeType.Group)
         {
             Name = "Group";
+
+            // A group's ports have no port toggle (their editors are not expression editors), so
+            // each one is shown.
+            Inputs.Connect().ActOnEveryObject(e => ((CodeGenPortViewModel)e.Port).IsPortVisible = true, _ => { });
+            Outputs.Connect().ActOnEveryObject(e => ((CodeGenPortViewModel)e.Port).IsPortVisible = true, _ => { });
         }
 
         public CodeGenNetworkViewModel Subnet { get; set; } = null!;

@@ -1,3 +1,4 @@
+using DynamicData;
 using Intromat.PersistentModel;
 using Intromat.PersistentModel.Nodes;
 using Intromat.Views;
@@ -24,6 +25,10 @@ namespace Intromat.ViewModels.Nodes
         public GroupSubnetIONodeViewModel() : base(NodeType.Group)
         {
             CanBeRemovedByUser = false;
+
+            // Like the group node's, these ports have no port toggle, so each one is shown.
+            Inputs.Connect().ActOnEveryObject(e => ((CodeGenPortViewModel)e.Port).IsPortVisible = true, _ => { });
+            Outputs.Connect().ActOnEveryObject(e => ((CodeGenPortViewModel)e.Port).IsPortVisible = true, _ => { });
         }
 
         private bool _isEntranceNode;
