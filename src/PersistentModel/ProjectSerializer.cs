@@ -58,7 +58,7 @@ class ProjectSerializer
 	{
 		foreach (var subFolderPath in Directory.EnumerateDirectories(folderPath))
 		{
-			var subFolderVm = new FolderViewModel(moduleVm, parent, Path.GetFileName(subFolderPath));
+			var subFolderVm = new FolderViewModel(moduleVm, target, Path.GetFileName(subFolderPath));
 			await LoadFolder(mainVm, moduleVm, target, subFolderVm, subFolderPath);
 
 			target.Folders.Add(subFolderVm);
