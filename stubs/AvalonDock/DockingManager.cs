@@ -3,7 +3,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,7 +19,7 @@ namespace AvalonDock
     /// view ReactiveUI resolves for it; ActiveContent is the item of the selected tab.
     /// </summary>
     [ContentProperty(nameof(Layout))]
-    public class DockingManager : ContentControl, INotifyPropertyChanged
+    public class DockingManager : ContentControl
     {
         public static readonly DependencyProperty ActiveContentProperty = DependencyProperty.Register(
             nameof(ActiveContent), typeof(object), typeof(DockingManager),
@@ -32,8 +31,6 @@ namespace AvalonDock
         private readonly ContentControl _activeDocument = new();
         private LayoutRoot? _layout;
         private IEnumerable? _documentsSource;
-
-        public event PropertyChangedEventHandler? PropertyChanged;
 
         public LayoutRoot? Layout
         {
@@ -164,7 +161,6 @@ namespace AvalonDock
             var active = _documents.FirstOrDefault(d => Equals(d.Item, ActiveContent));
             foreach (var document in _documents) document.Header.IsChecked = document == active;
             _activeDocument.Content = active?.View;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ActiveContent)));
         }
 
         private sealed record Document(object Item, ToggleButton Header, object View);
