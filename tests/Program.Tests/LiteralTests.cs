@@ -7,31 +7,41 @@ namespace Program.Tests
 {
     public class LiteralTests
     {
-        [Theory]
-        [InlineData(ERelativeSource.Custom, 1)]
-        [InlineData(ERelativeSource.Parent, 2)]
-        [InlineData(ERelativeSource.Input, 3)]
-        public void EvaluatePicksByRelativeSource(ERelativeSource source, int expected)
-        {
-            var literal = new IntLiteralValue { Value = 1, ParentValue = 2, InputValue = 3, RelativeSource = source };
+        // xunit drops theories whose data are enums of the program's assembly, so these are facts.
+        private static IntLiteralValue Literal(ERelativeSource source, int value, int parentValue, int inputValue) =>
+            new() { Value = value, ParentValue = parentValue, InputValue = inputValue, RelativeSource = source };
 
-            Assert.Equal(expected, literal.Evaluate());
+        [Fact]
+        public void EvaluatePicksByRelativeSource()
+        {
+            Assert.Equal(1, Literal(ERelativeSource.Custom, 1, 2, 3).Evaluate());
+            Assert.Equal(2, Literal(ERelativeSource.Parent, 1, 2, 3).Evaluate());
+            Assert.Equal(3, Literal(ERelativeSource.Input, 1, 2, 3).Evaluate());
         }
 
-        [Theory]
-        [InlineData(ERelativeSource.Parent, 0, 10, 0, 1024)]
-        [InlineData(ERelativeSource.Parent, -1, 10, 0, 512)]
-        [InlineData(ERelativeSource.Parent, 0, -1, 0, 1)]
-        [InlineData(ERelativeSource.Input, 1, 10, 300, 600)]
-        [InlineData(ERelativeSource.Input, -2, 10, 300, 75)]
-        [InlineData(ERelativeSource.Input, 0, 10, 0, 1)]
-        [InlineData(ERelativeSource.Custom, 4, 10, 300, 16)]
-        [InlineData(ERelativeSource.Custom, -3, 10, 300, 1)]
-        public void EvaluateDimensionGivesPixels(ERelativeSource source, int value, int parentValue, int inputValue, int expected)
+        [Fact]
+        public void ParentDimensionIsTwoToTheParentPlusValue()
         {
-            var literal = new IntLiteralValue { Value = value, ParentValue = parentValue, InputValue = inputValue, RelativeSource = source };
+            Assert.Equal(1024, Literal(ERelativeSource.Parent, 0, 10, 300).EvaluateDimension());
+            Assert.Equal(512, Literal(ERelativeSource.Parent, -1, 10, 300).EvaluateDimension());
+            // No parent network gives ParentValue -1: still one pixel.
+            Assert.Equal(1, Literal(ERelativeSource.Parent, 0, -1, 300).EvaluateDimension());
+        }
 
-            Assert.Equal(expected, literal.EvaluateDimension());
+        [Fact]
+        public void InputDimensionScalesTheInputWidth()
+        {
+            Assert.Equal(600, Literal(ERelativeSource.Input, 1, 10, 300).EvaluateDimension());
+            Assert.Equal(75, Literal(ERelativeSource.Input, -2, 10, 300).EvaluateDimension());
+            // Nothing connected gives InputValue 0: still one pixel.
+            Assert.Equal(1, Literal(ERelativeSource.Input, 0, 10, 0).EvaluateDimension());
+        }
+
+        [Fact]
+        public void CustomDimensionIsTwoToTheValue()
+        {
+            Assert.Equal(16, Literal(ERelativeSource.Custom, 4, 10, 300).EvaluateDimension());
+            Assert.Equal(1, Literal(ERelativeSource.Custom, -3, 10, 300).EvaluateDimension());
         }
 
         [Fact]
