@@ -1,4 +1,5 @@
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Intromat.Nodes.Code;
@@ -23,8 +24,9 @@ namespace Intromat.Views.Editors
             this.WhenActivated(d =>
             {
                 // The text block shows the evaluated dimension of the current value; a null value
-                // shows "0".
-                this.OneWayBind(ViewModel, vm => vm.Value, v => v._textBlockValue.Text, v => ((IntLiteralValue?)v)?.EvaluateDimension().ToString() ?? "0").DisposeWith(d);
+                // shows "0". The input's size arrives on the render thread, so it is shown through
+                // the view's dispatcher.
+                this.WhenAnyValue(v => v.ViewModel.Value).ObserveOn(Dispatcher).Select(v => ((IntLiteralValue?)v)?.EvaluateDimension().ToString() ?? "0").BindTo(this, v => v._textBlockValue.Text).DisposeWith(d);
                 // The slider works in doubles while the view model holds ints, so writes back are
                 // truncated by the cast, e.g. 3.9 becomes 3.
                 this.Bind(ViewModel, vm => vm.CustomValue, v => v._sliderValue.Value, i => i, v => (int)v).DisposeWith(d);
