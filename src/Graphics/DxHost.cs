@@ -48,7 +48,9 @@ namespace Intromat.Graphics
              */
             _renderThread = new Thread(RenderThreadStart)
             {
-                Name = "WPF SwapChain"
+                Name = "WPF SwapChain",
+                // A background thread, so closing the main window ends the process.
+                IsBackground = true
             };
             // The render thread runs its own WPF Dispatcher, so it needs STA.
             _renderThread.SetApartmentState(ApartmentState.STA);

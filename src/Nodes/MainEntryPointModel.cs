@@ -12,7 +12,7 @@ namespace Intromat.Nodes
     {
         public override CodeGenNodeViewModel CreateViewModel()
         {
-            return new MainEntryPointNode();
+            return new MainEntryPointNode() { CanBeRemovedByUser = false };
         }
     }
 }

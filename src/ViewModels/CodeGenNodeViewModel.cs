@@ -42,12 +42,12 @@ namespace Intromat.ViewModels
             var rightPort = Outputs.Connect().Cast(vm => (Endpoint) vm).ObserveOn(dxh.MainDispatcher);
             var leftExecPort = leftPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
             // Outputs can sit on the left too (execution outputs are placed there), so each column
-            // merges inputs and outputs by position.
+            // joins inputs and outputs by position; Or keeps the two lists' indices apart.
             var leftVarPort = rightPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
-            var leftCombPort = leftExecPort.Merge(leftVarPort);
+            var leftCombPort = leftExecPort.Or(leftVarPort);
             var rightExecPort = leftPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
             var rightVarPort = rightPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
-            var rightCombPort = rightExecPort.Merge(rightVarPort);
+            var rightCombPort = rightExecPort.Or(rightVarPort);
             // Re-applies the filter whenever a port's visibility flips. Internal ports never
             // appear. Every port must be a CodeGenPortViewModel, or the cast throws.
             LeftEndpoints = leftCombPort.AutoRefreshOnObservable(e => ((CodeGenPortViewModel)e.Port).IsPortVisibleChanged
@@ -57,7 +57,7 @@ namespace Intromat.ViewModels
 
             // Only endpoints that are not hidden and have an editor become grid rows. The index
             // passed by Transform goes into the descriptor.
-            PropertyDescriptors = leftPort.Merge(rightPort)
+            PropertyDescriptors = leftPort.Or(rightPort)
                 .Where(e => e.Visibility != EndpointVisibility.Hidden && e.Editor != null)
                 .Transform(CreateEndpointPropertyDescriptor)
                 .AsObservableList();

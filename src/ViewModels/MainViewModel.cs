@@ -126,7 +126,7 @@ namespace Intromat.ViewModels
 
             // The properties panel follows the active file's current view model. A null ActiveFile
             // yields null here.
-            this.WhenAnyValue(vm => vm.ActiveFile.CurrentViewModel).Subscribe((n) => PropertiesContext = n);
+            this.WhenAnyValue(vm => vm.ActiveFile).Select(f => f?.WhenAnyValue(x => x.CurrentViewModel) ?? Observable.Return<ReactiveObject>(null!)).Switch().Subscribe((n) => PropertiesContext = n);
 
             // Recording starts only after setup, so building the default project leaves no undo
             // entries.

@@ -25,8 +25,8 @@ namespace Intromat.Views
         private int _backBufferWidth = -1;
         private int _backBufferHeight = -1;
         /// <summary>
-        /// Written on the render thread and read on the UI thread; volatile keeps the UI thread
-        /// seeing the newest surface pointer.
+        /// Written on the render thread and read on the UI thread, both under the view's lock, so
+        /// the UI thread never hands on a surface that EnsureBuffers has freed.
         /// </summary>
         private volatile IntPtr _nextFrame = IntPtr.Zero;
 
@@ -113,14 +113,17 @@ namespace Intromat.Views
                 return;
             _lastRender = renderingTime;
 
-            var frame = _nextFrame;
-            if (frame == IntPtr.Zero || !_d3dImage.IsFrontBufferAvailable)
-                return;
+            lock (this)
+            {
+                var frame = _nextFrame;
+                if (frame == IntPtr.Zero || !_d3dImage.IsFrontBufferAvailable)
+                    return;
 
-            _d3dImage.Lock();
-            _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, frame, _supportRemoteDesktop);
-            _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
-            _d3dImage.Unlock();
+                _d3dImage.Lock();
+                _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, frame, _supportRemoteDesktop);
+                _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
+                _d3dImage.Unlock();
+            }
         }
         #endregion
 
@@ -248,7 +251,9 @@ namespace Intromat.Views
                     _backBufferWidth = ViewWidth;
                     
                     // The Direct3D 9 surface and texture are released before the Direct3D 11
-                    // shared texture they were opened from.
+                    // shared texture they were opened from; the frame pointing at the surface is
+                    // cleared first.
+                    _nextFrame = IntPtr.Zero;
                     if (_d3d9Surface != null) {
                         _d3d9Surface.Dispose();
                         _d3d9Surface = null;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -101,13 +102,15 @@ namespace Intromat.Views
 				_treeView.Events().MouseDoubleClick.Subscribe(OnTreeViewDoubleClicked);
 
 				// select the right things to dig into menu bindings
-				projectMenu.Events().DataContextChanged.Subscribe(args => ViewModel!.CurrentProject = (ProjectViewModel?)args.NewValue);
+				projectMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentProject = (ProjectViewModel)args.NewValue);
 				// A context menu takes the DataContext of the tree item it opened on; recording it
 				// here gives the commands the item to act on, and the cast throws if a menu is
-				// attached to an item of another type.
-				moduleMenu.Events().DataContextChanged.Subscribe(args => ViewModel!.CurrentModule = (ModuleViewModel?)args.NewValue);
-				folderMenu.Events().DataContextChanged.Subscribe(args => ViewModel!.CurrentFolder = (FolderViewModel?)args.NewValue);
-				documentMenu.Events().DataContextChanged.Subscribe(args => ViewModel!.CurrentFile = (FileViewModel?)args.NewValue);
+				// attached to an item of another type. A closed menu's DataContext goes null while
+				// the command's dialog is open, so null is ignored and the last item is kept; the
+				// next opening sets the new item.
+				moduleMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentModule = (ModuleViewModel)args.NewValue);
+				folderMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFolder = (FolderViewModel)args.NewValue);
+				documentMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFile = (FileViewModel)args.NewValue);
 
 				// apply command bindings to menu buttons
 				this.BindCommand(ViewModel,	vm => vm.NewModule,		v => v._newModuleButton		).DisposeWith(d);

@@ -49,5 +49,28 @@ namespace Program.Tests
 
             Assert.Equal(first.CurrentIndex.VariableName, e.VariableName);
         }
+
+        [Fact]
+        public void LoopWithAMissingBoundGivesACompilerError()
+        {
+            var loop = new ForLoopValue { FirstIndex = Int(1) };
+
+            var e = Assert.Throws<CompilerException>(() => loop.Compile(new CompilerContext(), new StringBuilder()));
+
+            Assert.Contains("last index", e.Message);
+        }
+
+        [Fact]
+        public void IndexOfALoopThatNeverCompiledIsOutOfScope()
+        {
+            var other = new ForLoopValue { FirstIndex = Int(1), LastIndex = Int(3) };
+            var loop = new ForLoopValue
+            {
+                FirstIndex = Int(1),
+                LastIndex = new VariableReference<int> { LocalVariable = other.CurrentIndex }
+            };
+
+            Assert.Throws<VariableOutOfScopeException>(() => loop.Compile(new CompilerContext(), new StringBuilder()));
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using DynamicData;
 using Intromat.Actions.Hierarchy;
+using Intromat.Interfaces;
 using Intromat.ViewModels;
 using ReactiveUI;
 using Xunit;
@@ -85,19 +86,31 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void DeleteFolderUndoBringsBackItsContent()
+        public void DeleteFolderClosesItsTabsAndUndoBringsBackItsContent()
         {
+            var mainVm = NewMainViewModel();
             var folder = new FolderViewModel(_module, _module, "F");
-            var file = new ShaderFileViewModel(NewMainViewModel(), _module, folder, "S");
+            var subFolder = new FolderViewModel(_module, folder, "G");
+            var file = new ShaderFileViewModel(mainVm, _module, folder, "S");
+            var inner = new ShaderFileViewModel(mainVm, _module, subFolder, "T");
+            var other = new ShaderFileViewModel(mainVm, _module, _module, "A");
             folder.Files.Add(file);
+            subFolder.Files.Add(inner);
+            folder.Folders.Add(subFolder);
             _module.Folders.Add(folder);
+            mainVm.Files.Add(other);
+            mainVm.Files.Add(file);
+            mainVm.Files.Add(inner);
+            mainVm.ActiveFile = inner;
             var action = new DeleteFolderAction(folder);
 
             action.Redo();
             Assert.Empty(_module.TreeChildren);
+            Assert.Same(other, Assert.Single(mainVm.Files));
+            Assert.Null(mainVm.ActiveFile);
             action.Undo();
             Assert.Same(folder, Assert.Single(_module.TreeChildren));
-            Assert.Same(file, Assert.Single(folder.TreeChildren));
+            Assert.Equal(new ITreeItem[] { subFolder, file }, folder.TreeChildren);
             Assert.Same(_module, action.File);
         }
 

@@ -26,6 +26,8 @@ namespace Program.Tests
             Assert.Equal(512, Literal(ERelativeSource.Parent, -1, 10, 300).EvaluateDimension());
             // No parent network gives ParentValue -1: still one pixel.
             Assert.Equal(1, Literal(ERelativeSource.Parent, 0, -1, 300).EvaluateDimension());
+            // The slider's top, 2^26, is kept to the largest texture side.
+            Assert.Equal(4096, Literal(ERelativeSource.Parent, 16, 10, 300).EvaluateDimension());
         }
 
         [Fact]

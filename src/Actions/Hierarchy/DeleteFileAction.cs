@@ -17,7 +17,7 @@ namespace Intromat.Actions.Hierarchy
         {
             File = file.Module;
             _file = file;
-            _mainVm = file is DocumentViewModel document ? document.MainViewModel : ((ShaderFileViewModel)file).MainViewModel;
+            _mainVm = MainViewModelOf(file);
         }
 
         /// <summary>
@@ -47,5 +47,17 @@ namespace Intromat.Actions.Hierarchy
             mainVm.Files.Remove(file);
             if (mainVm.ActiveFile == file) mainVm.ActiveFile = null!;
         }
+
+        /// <summary>
+        /// Closes the tabs of every file in the folder and its subfolders.
+        /// </summary>
+        internal static void Close(FolderViewModel folder)
+        {
+            foreach (var file in folder.Files.Items) Close(MainViewModelOf(file), file);
+            foreach (var subFolder in folder.Folders.Items) Close(subFolder);
+        }
+
+        private static MainViewModel MainViewModelOf(FileViewModel file) =>
+            file is DocumentViewModel document ? document.MainViewModel : ((ShaderFileViewModel)file).MainViewModel;
     }
 }

@@ -21,13 +21,17 @@ namespace Intromat.Actions.Hierarchy
             _folder = folder;
         }
 
+        /// <summary>
+        /// Removes the folder and closes the tabs of the files it holds.
+        /// </summary>
         public void Redo()
         {
             _parent.Folders.Remove(_folder);
+            DeleteFileAction.Close(_folder);
         }
 
         /// <summary>
-        /// Puts back the same folder with all it holds.
+        /// Puts back the same folder with all it holds; its tabs stay closed.
         /// </summary>
         public void Undo()
         {

@@ -20,14 +20,18 @@ namespace Intromat.Actions.Hierarchy
             _module = module;
         }
 
+        /// <summary>
+        /// Removes the module and closes the tabs of the files it holds.
+        /// </summary>
         public void Redo()
         {
             _index = _project.Modules.IndexOf(_module);
             _project.Modules.RemoveAt(_index);
+            DeleteFileAction.Close(_module);
         }
 
         /// <summary>
-        /// Puts the same module back where it was.
+        /// Puts the same module back where it was; its tabs stay closed.
         /// </summary>
         public void Undo()
         {

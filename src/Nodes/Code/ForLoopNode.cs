@@ -3,6 +3,7 @@ using System.Text;
 using DynamicData;
 using Intromat.Model;
 using Intromat.Model.Compiler;
+using Intromat.Model.Compiler.Error;
 using Intromat.PersistentModel;
 using Intromat.ViewModels;
 using Intromat.ViewModels.Editors;
@@ -117,8 +118,13 @@ namespace Intromat.Nodes.Code
         public ITypedExpression<int>? LastIndex { get; set; }
         public IStatement? LoopBody { get; set; }
 
+        /// <summary>
+        /// A bound left unwired (null) stops the compile with a CompilerException naming it.
+        /// </summary>
         public override void Compile(CompilerContext context, StringBuilder sb)
         {
+            if (FirstIndex is null || LastIndex is null)
+                throw new CompilerException($"The for loop's {(FirstIndex is null ? "first" : "last")} index is missing.");
             context.EnterNewScope("for");
             CurrentIndex.Value = FirstIndex;
             sb.Append("for ");

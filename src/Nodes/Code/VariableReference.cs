@@ -25,9 +25,9 @@ namespace Intromat.Nodes.Code
             var localVariable = LocalVariable;
             Debug.Assert(localVariable != null, nameof(localVariable) + " != null");
             // ReSharper disable PossibleNullReferenceException
-            Debug.Assert(localVariable.VariableName != null, "localVariable.VariableName != null");
 
-            // Referencing a definition outside its scope aborts the compile with its name.
+            // Referencing a definition outside its scope aborts the compile with its name; one
+            // that never compiled has no name and is in no scope.
             if (!context.IsInScope(localVariable)) throw new VariableOutOfScopeException(localVariable.VariableName);
 
             sb.Append(localVariable.VariableName);

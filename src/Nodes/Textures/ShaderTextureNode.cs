@@ -208,12 +208,13 @@ void main(uint3 i : SV_DispatchThreadID)
                                             ? variableReflection.Description.Name
                                             : variableReflection.Description.Name + "." + cName;
                                         // Each vector component gets its own input at byte offset
-                                        // StartOffset + c * Size. For example, a float3 starting
-                                        // at offset 16 with Size 4 yields inputs at 16, 20 and 24,
-                                        // named "v.X0", "v.X1" and "v.X2". A single-column
-                                        // variable keeps its plain name.
+                                        // StartOffset + c * 4, since every component (float, int
+                                        // or bool) takes 4 bytes. For example, a float3 starting
+                                        // at offset 16 yields inputs at 16, 20 and 24, named
+                                        // "v.X0", "v.X1" and "v.X2". A single-column variable
+                                        // keeps its plain name.
                                         newInputs.Add(new InputDesc(constantBufferIndex,
-                                            variableReflection.Description.StartOffset + c * variableReflection.Description.Size,
+                                            variableReflection.Description.StartOffset + c * 4,
                                             variableType, name));
                                     }
                                 }

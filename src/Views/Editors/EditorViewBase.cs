@@ -34,6 +34,8 @@ namespace Intromat.Views.Editors
             
                 // Only expression editors offer a choice of value source and a port toggle.
                 if (ViewModel is IExpressionEditor editor) {
+                    // Cleared first, so a repeated activation does not add the sources again.
+                    _header._comboBoxRelativeSource.Items.Clear();
                     if(editor.HasParentSource)
                         _header._comboBoxRelativeSource.Items.Add(ERelativeSource.Parent);
                     

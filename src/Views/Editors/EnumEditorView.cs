@@ -18,17 +18,18 @@ namespace Intromat.Views.Editors
         public EnumEditorView() {
             DefaultStyleKey = typeof(EnumEditorView);
             
-            // Items are added on each activation without clearing, so a repeated activation adds
-            // the names again.
+            // Items are cleared and added again on each activation, so a repeated activation
+            // shows each name once.
             this.WhenActivated(d => {
                 // Names are added in declaration order, so an item's position matches the order of
                 // the enum's names.
+                _comboBoxValue.Items.Clear();
                 foreach (var name in Enum.GetNames(ViewModel.EnumType)) {
                     _comboBoxValue.Items.Add(name);
                 }
                 
-                // One-way only: picking an item does not write back to the view model.
-                this.OneWayBind(ViewModel, vm => vm.Value, v => v._comboBoxValue.SelectedIndex).DisposeWith(d);
+                // Both ways: picking an item writes its index back to the view model.
+                this.Bind(ViewModel, vm => vm.Value, v => v._comboBoxValue.SelectedIndex).DisposeWith(d);
             });
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the NodeNetwork package (not served): the port of an endpoint, where connections are dragged.
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using DynamicData;
@@ -41,7 +42,7 @@ namespace NodeNetwork.ViewModels
         /// <summary>
         /// Ends the pending connection on this port: an input and an output of different nodes are connected
         /// through the network's ConnectionFactory, replacing the input's previous connection; anything else
-        /// (e.g. the port the drag started from) only ends the drag.
+        /// (e.g. the port the drag started from, or a connection that would close a loop) only ends the drag.
         /// </summary>
         public virtual void OnDropOnPort()
         {
@@ -57,7 +58,7 @@ namespace NodeNetwork.ViewModels
                 (NodeOutputViewModel o, NodeInputViewModel i) => (i, o),
                 _ => (null, null)
             };
-            if (input is null || output is null || input.Parent == output.Parent || !input.AcceptsConnectionFrom(output))
+            if (input is null || output is null || !input.AcceptsConnectionFrom(output) || Reaches(input.Parent, output.Parent, new()))
                 return;
             if (input.Connections.Items.Any(c => c.Output == output))
                 return;
@@ -68,5 +69,12 @@ namespace NodeNetwork.ViewModels
                 l.Add(network.ConnectionFactory(input, output));
             });
         }
+
+        /// <summary>
+        /// True when target is node itself or lies downstream of it along its outputs' connections, so that
+        /// feeding node from target would close a loop.
+        /// </summary>
+        private static bool Reaches(NodeViewModel node, NodeViewModel target, HashSet<NodeViewModel> seen) =>
+            node == target || seen.Add(node) && node.Outputs.Items.SelectMany(o => o.Connections.Items).Any(c => Reaches(c.Input.Parent, target, seen));
     }
 }

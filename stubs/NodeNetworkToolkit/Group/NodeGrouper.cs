@@ -49,7 +49,7 @@ namespace NodeNetwork.Toolkit.Group
             var right = nodes.Max(n => n.Position.X);
             var y = nodes.Average(n => n.Position.Y);
             groupNode.Position = new Point((left + right) / 2, y);
-            entrance.Position = new Point(left - 250, y);
+            entrance.Position = new Point(Math.Max(0, left - 250), y); // the view has no panning, so X stays ≥ 0
             exit.Position = new Point(right + 250, y);
 
             network.Nodes.Add(groupNode);

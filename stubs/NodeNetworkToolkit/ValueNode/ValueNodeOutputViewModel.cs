@@ -16,11 +16,12 @@ namespace NodeNetwork.Toolkit.ValueNode
 
         public ValueNodeOutputViewModel()
         {
-            // Deferred: the streams may be cold and costly, so they are only run once CurrentValue is read.
+            // Subscribed at once, so a node's Value stream runs (and its side effects, such as a preview) before
+            // anything is connected.
             this.WhenAnyValue(vm => vm.Value)
                 .Select(v => v ?? Observable.Return(default(T)!))
                 .Switch()
-                .ToProperty(this, vm => vm.CurrentValue, out _currentValue, deferSubscription: true);
+                .ToProperty(this, vm => vm.CurrentValue, out _currentValue);
         }
 
         /// <summary>
