@@ -25,12 +25,13 @@ namespace NodeNetwork.Toolkit.ValueNode
         }
 
         /// <summary>
-        /// The values this output produces; null means no value yet.
+        /// The values this output produces; null means no value yet. The stream is shared, so this output's own
+        /// subscription, a preview and the connected inputs run it once, and a late subscriber gets the latest value.
         /// </summary>
         public IObservable<T> Value
         {
             get => _value;
-            set => this.RaiseAndSetIfChanged(ref _value, value);
+            set => this.RaiseAndSetIfChanged(ref _value, value?.Replay(1).RefCount()!);
         }
 
         /// <summary>
