@@ -118,18 +118,40 @@ void main(uint3 i : SV_DispatchThreadID)
     public override void LoadModel(NodeModelBase model) {
         base.LoadModel(model);
         var mdl = (ShaderTextureModel) model;
-        SourceEditor.LoadModel(mdl.Source);
 
-        // Values are cached by input name and applied later, when CreateDeviceResources recreates
-        // the matching inputs from reflection. For that reason this loop must run before the call
-        // below.
+        // Values are cached by input name. Every build on the render thread hands the inputs it
+        // made or kept to the UI thread, which gives them these values. The cache is filled before
+        // the call below, which posts a build when the loaded source differs.
         foreach (LiteralModelEntry modelInputValue in mdl.InputValues)
             _inputValues[modelInputValue.Key] = modelInputValue.Literal;
 
-        DxHost dxHost = Locator.Current.GetService<DxHost>();
-        // This is set before building, so a later UpdateFrame does not rebuild a second time.
-        _resourcesCreated = true;
-        CreateDeviceResources(dxHost.Device);
+        SourceEditor.LoadModel(mdl.Source);
+    }
+
+    /// <summary>
+    /// Gives the input the value LoadModel cached under its name, when the stored literal type
+    /// matches its editor. The value is used once, so a later recompile keeps what the user set.
+    /// After a type change in the shader, the input keeps its editor value.
+    /// </summary>
+    private void LoadSavedValue(NodeInputViewModel input) {
+        _inputValues.TryGetValue(input.Name, out object? saved);
+        switch (input.Editor, saved) {
+            case (FloatExpressionEditorViewModel editor, FloatLiteralModel literalModel):
+                editor.LoadModel(literalModel);
+                break;
+            case (IntegerExpressionEditorViewModel editor, IntLiteralModel literalModel):
+                editor.LoadModel(literalModel);
+                break;
+            case (BooleanExpressionEditorViewModel editor, BooleanLiteralModel literalModel):
+                editor.LoadModel(literalModel);
+                break;
+            case (SamplerEditorViewModel editor, SamplerLiteralModel literalModel):
+                editor.LoadModel(literalModel);
+                break;
+            default:
+                return;
+        }
+        _inputValues.Remove(input.Name);
     }
 
     protected override void CreateDeviceResources(SharpDX.Direct3D11.Device device) {
@@ -292,13 +314,6 @@ void main(uint3 i : SV_DispatchThreadID)
                                         MaxValue = 1
                                     }
                                 };
-                                // Values restored by LoadModel are applied only when the stored
-                                // literal type matches the current variable type. After a type
-                                // change in the shader, the input starts from its editor default.
-                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
-                                    obj is FloatLiteralModel literalModel) {
-                                    ((FloatExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
-                                }
                             } else if (newInputDesc.VariableType == typeof(int)) {
                                 newInput = new CodeGenInputViewModel<ITypedExpression<int>>(EPortType.Integer) {
                                     Name = newInputDesc.Name,
@@ -307,20 +322,12 @@ void main(uint3 i : SV_DispatchThreadID)
                                         MaxValue = 100
                                     }
                                 };
-                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
-                                    obj is IntLiteralModel literalModel) {
-                                    ((IntegerExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
-                                }
                             } else if (newInputDesc.VariableType == typeof(bool)) {
                                 newInput = new CodeGenInputViewModel<ITypedExpression<bool>>(EPortType.Boolean) {
                                     Name = newInputDesc.Name,
                                     Group = _group,
                                     Editor = new BooleanExpressionEditorViewModel()
                                 };
-                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
-                                    obj is BooleanLiteralModel literalModel) {
-                                    ((BooleanExpressionEditorViewModel)newInput.Editor!).LoadModel(literalModel);
-                                }
                             } else if (newInputDesc.VariableType == typeof(TextureValue)) {
                                 newInput = new CodeGenInputViewModel<TextureValue>(EPortType.Texture) {
                                     Name = newInputDesc.Name
@@ -344,10 +351,6 @@ void main(uint3 i : SV_DispatchThreadID)
                                         CustomValue = new SamplerDesc()
                                     }
                                 };
-                                if (_inputValues.TryGetValue(newInputDesc.Name, out object? obj) &&
-                                    obj is SamplerLiteralModel literalModel) {
-                                    ((SamplerEditorViewModel)newInput.Editor!).LoadModel(literalModel);
-                                }
                             } else {
                                 // Descriptors of an unknown type are skipped. Nothing is added to
                                 // _customInputs or to the node inputs.
@@ -358,6 +361,11 @@ void main(uint3 i : SV_DispatchThreadID)
                             inputs.Add(newInput);
                         }
                     });
+
+                    // Saved values go to the inputs this build made or kept on the UI thread,
+                    // where the editors are shown. It runs this after the load that cached them.
+                    List<NodeInputViewModel> builtInputs = _customInputs.Select(i => i.endpoint).ToList();
+                    Locator.Current.GetService<DxHost>().MainDispatcher.InvokeAsync(() => builtInputs.ForEach(LoadSavedValue));
 
                     // Existing output view models are renamed in place rather than replaced, so
                     // links to them are kept. Only the surplus at the end is removed, and missing
