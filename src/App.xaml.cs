@@ -2,7 +2,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Akavache;
-using AvalonDock.Themes;
 using Intromat.Graphics;
 using Intromat.Views;
 using MoreLinq;

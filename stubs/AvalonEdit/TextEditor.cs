@@ -31,8 +31,6 @@ namespace ICSharpCode.AvalonEdit
             Content = _textBox;
         }
 
-        public event EventHandler? TextChanged;
-
         public TextDocument Document { get; }
 
         public string Text
@@ -52,7 +50,6 @@ namespace ICSharpCode.AvalonEdit
 
         protected virtual void OnTextChanged(EventArgs e)
         {
-            TextChanged?.Invoke(this, e);
         }
     }
 }

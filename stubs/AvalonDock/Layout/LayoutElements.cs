@@ -70,7 +70,10 @@ namespace AvalonDock.Layout
     {
         public string? Title { get; set; }
 
-        public string? ContentId { get; set; }
+        /// <summary>
+        /// Set by the XAML; the stand-in has no saved layout to match it against, so it keeps none.
+        /// </summary>
+        public string? ContentId { set { } }
 
         public object? Content { get; set; }
     }

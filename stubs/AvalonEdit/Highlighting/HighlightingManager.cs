@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ICSharpCode.AvalonEdit.Highlighting
 {
     /// <summary>
-    /// Definitions registered by name; the stand-in looks them up by name only, not by extension.
+    /// Definitions registered by name; the stand-in keeps them by name only, not by extension.
     /// </summary>
     public class HighlightingManager : IHighlightingDefinitionReferenceResolver
     {
@@ -15,11 +15,6 @@ namespace ICSharpCode.AvalonEdit.Highlighting
         public void RegisterHighlighting(string name, string[] extensions, IHighlightingDefinition highlighting)
         {
             _definitions[name] = highlighting;
-        }
-
-        public IHighlightingDefinition? GetDefinition(string name)
-        {
-            return _definitions.GetValueOrDefault(name);
         }
     }
 }

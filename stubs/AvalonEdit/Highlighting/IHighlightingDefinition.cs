@@ -7,10 +7,9 @@ namespace ICSharpCode.AvalonEdit.Highlighting
     }
 
     /// <summary>
-    /// Finds definitions by name, for definitions that import another.
+    /// What the loader is given to resolve definitions that import another.
     /// </summary>
     public interface IHighlightingDefinitionReferenceResolver
     {
-        IHighlightingDefinition? GetDefinition(string name);
     }
 }
