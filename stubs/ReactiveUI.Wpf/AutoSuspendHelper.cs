@@ -10,7 +10,7 @@ using System.Windows.Threading;
 namespace ReactiveUI
 {
     /// <summary>
-    /// Sets all suspension observables from the events of an Application; made before
+    /// Sets the suspension observables from the events of an Application; made before
     /// SetupDefaultSuspendResume, which subscribes to them.
     /// </summary>
     public class AutoSuspendHelper
@@ -21,8 +21,6 @@ namespace ReactiveUI
             host.IsLaunchingNew = Observable.FromEvent<StartupEventHandler, Unit>(
                 h => (_, _) => h(Unit.Default), h => app.Startup += h, h => app.Startup -= h);
             host.IsResuming = Observable.Never<Unit>();
-            host.IsUnpausing = Observable.FromEvent<EventHandler, Unit>(
-                h => (_, _) => h(Unit.Default), h => app.Activated += h, h => app.Activated -= h);
             host.ShouldPersistState = Observable.FromEvent<ExitEventHandler, IDisposable>(
                 h => (_, _) => h(Disposable.Empty), h => app.Exit += h, h => app.Exit -= h);
             host.ShouldInvalidateState = Observable.FromEvent<DispatcherUnhandledExceptionEventHandler, Unit>(

@@ -4,12 +4,6 @@ using System.Windows.Input;
 
 namespace System.Windows
 {
-    public static class FrameworkElementEventsMixin
-    {
-        /// <summary>The events of the element as observables.</summary>
-        public static FrameworkElementEvents Events(this FrameworkElement item) => new(item);
-    }
-
     /// <summary>
     /// Each observable attaches its handler on subscribe and detaches it on dispose.
     /// </summary>

@@ -7,12 +7,10 @@ namespace NodeNetwork.ViewModels
     {
         public ConnectionViewModel(NetworkViewModel parent, NodeInputViewModel input, NodeOutputViewModel output)
         {
-            Parent = parent;
             Input = input;
             Output = output;
         }
 
-        public NetworkViewModel Parent { get; }
         public NodeInputViewModel Input { get; }
         public NodeOutputViewModel Output { get; }
 

@@ -70,7 +70,7 @@ namespace NodeNetwork.ViewModels
             set => this.RaiseAndSetIfChanged(ref _portPosition, value);
         }
 
-        public EndpointVisibility Visibility { get; set; }
+        public EndpointVisibility Visibility { get; }
 
         public int SortIndex
         {

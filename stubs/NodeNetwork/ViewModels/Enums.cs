@@ -24,9 +24,6 @@ namespace NodeNetwork.ViewModels
     /// </summary>
     public enum ResizeOrientation
     {
-        None,
-        Horizontal,
-        Vertical,
         HorizontalAndVertical
     }
 }

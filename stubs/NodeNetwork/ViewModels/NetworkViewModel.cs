@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using DynamicData;
-using DynamicData.Binding;
 using ReactiveUI;
 
 namespace NodeNetwork.ViewModels

@@ -15,7 +15,6 @@ namespace NodeNetwork.ViewModels
         private bool _isCollapsed;
         private Point _position;
         private Size _size;
-        private IBitmap? _headerIcon;
         private ResizeOrientation _resizable;
 
         public NodeViewModel()
@@ -84,11 +83,7 @@ namespace NodeNetwork.ViewModels
             set => this.RaiseAndSetIfChanged(ref _size, value);
         }
 
-        public IBitmap HeaderIcon
-        {
-            get => _headerIcon!;
-            set => this.RaiseAndSetIfChanged(ref _headerIcon, value);
-        }
+        public IBitmap HeaderIcon => null!;
 
         public ResizeOrientation Resizable
         {

@@ -10,10 +10,7 @@ namespace NodeNetwork.ViewModels
 
         public PendingConnectionViewModel(NetworkViewModel parent)
         {
-            Parent = parent;
         }
-
-        public NetworkViewModel Parent { get; }
 
         /// <summary>
         /// The endpoint whose port the drag started from.

@@ -109,8 +109,6 @@ namespace NodeNetwork.Toolkit.Group
             return output;
         }
 
-        private NodeOutputViewModel MirrorInput<T>(ValueListNodeInputViewModel<T> input) where T : notnull => CreateCompatibleOutput(input);
-
         private NodeInputViewModel MirrorOutput<T>(ValueNodeOutputViewModel<T> output)
         {
             var input = CreateCompatibleInput(output);
