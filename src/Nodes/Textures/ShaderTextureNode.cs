@@ -134,24 +134,19 @@ void main(uint3 i : SV_DispatchThreadID)
     /// After a type change in the shader, the input keeps its editor value.
     /// </summary>
     private void LoadSavedValue(NodeInputViewModel input) {
-        _inputValues.TryGetValue(input.Name, out object? saved);
-        switch (input.Editor, saved) {
-            case (FloatExpressionEditorViewModel editor, FloatLiteralModel literalModel):
-                editor.LoadModel(literalModel);
-                break;
-            case (IntegerExpressionEditorViewModel editor, IntLiteralModel literalModel):
-                editor.LoadModel(literalModel);
-                break;
-            case (BooleanExpressionEditorViewModel editor, BooleanLiteralModel literalModel):
-                editor.LoadModel(literalModel);
-                break;
-            case (SamplerEditorViewModel editor, SamplerLiteralModel literalModel):
-                editor.LoadModel(literalModel);
-                break;
-            default:
-                return;
-        }
-        _inputValues.Remove(input.Name);
+        // The dynamic cast infers the editor's type arguments at run time, as in SaveModel.
+        if (input.Editor != null && _inputValues.TryGetValue(input.Name, out object? saved) &&
+            LoadLiteralModel((dynamic)input.Editor, saved))
+            _inputValues.Remove(input.Name);
+    }
+
+    private bool LoadLiteralModel<T, TValue, TModel>(ExpressionEditorBaseViewModel<T, TValue, TModel> editor, object? saved)
+        where TValue : LiteralValueBase<T>, new()
+        where TModel : LiteralModelBase<T>, new() {
+        if (saved is not TModel literalModel)
+            return false;
+        editor.LoadModel(literalModel);
+        return true;
     }
 
     protected override void CreateDeviceResources(SharpDX.Direct3D11.Device device) {
