@@ -7,5 +7,10 @@ namespace NodeNetwork.ViewModels
         {
             PortPosition = PortPosition.Right;
         }
+
+        /// <summary>
+        /// False once this output's values can no longer change, so no value can run round a loop through it.
+        /// </summary>
+        protected internal virtual bool CarriesChanges => true;
     }
 }

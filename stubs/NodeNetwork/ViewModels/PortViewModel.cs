@@ -42,7 +42,9 @@ namespace NodeNetwork.ViewModels
         /// <summary>
         /// Ends the pending connection on this port: an input and an output of different nodes are connected
         /// through the network's ConnectionFactory, replacing the input's previous connection; anything else
-        /// (e.g. the port the drag started from, or a connection that would close a loop) only ends the drag.
+        /// (e.g. the port the drag started from, another port of the same node, or a connection that values could
+        /// run round: its output still carries changes and reaches the input's node along outputs that do) only
+        /// ends the drag.
         /// </summary>
         public virtual void OnDropOnPort()
         {
@@ -58,7 +60,8 @@ namespace NodeNetwork.ViewModels
                 (NodeOutputViewModel o, NodeInputViewModel i) => (i, o),
                 _ => (null, null)
             };
-            if (input is null || output is null || !input.AcceptsConnectionFrom(output) || Reaches(input.Parent, output.Parent, new()))
+            if (input is null || output is null || !input.AcceptsConnectionFrom(output) || input.Parent == output.Parent
+                || output.CarriesChanges && Reaches(input.Parent, output.Parent, new()))
                 return;
             if (input.Connections.Items.Any(c => c.Output == output))
                 return;
@@ -71,10 +74,12 @@ namespace NodeNetwork.ViewModels
         }
 
         /// <summary>
-        /// True when target is node itself or lies downstream of it along its outputs' connections, so that
-        /// feeding node from target would close a loop.
+        /// True when target is node itself or lies downstream of it along the connections of outputs that still
+        /// carry changes, so that feeding node from a changing output of target would let values run round a loop.
+        /// An output whose values are final (e.g. a For loop's Current index) breaks the path.
         /// </summary>
         private static bool Reaches(NodeViewModel node, NodeViewModel target, HashSet<NodeViewModel> seen) =>
-            node == target || seen.Add(node) && node.Outputs.Items.SelectMany(o => o.Connections.Items).Any(c => Reaches(c.Input.Parent, target, seen));
+            node == target || seen.Add(node) && node.Outputs.Items.Where(o => o.CarriesChanges).SelectMany(o => o.Connections.Items)
+                .Any(c => Reaches(c.Input.Parent, target, seen));
     }
 }

@@ -13,13 +13,18 @@ namespace NodeNetwork.Toolkit.ValueNode
     {
         private IObservable<T> _value = null!;
         private readonly ObservableAsPropertyHelper<T> _currentValue;
+        private bool _valueCompleted;
 
         public ValueNodeOutputViewModel()
         {
             // Subscribed at once, so a node's Value stream runs (and its side effects, such as a preview) before
-            // anything is connected.
+            // anything is connected. It also notes when the current Value stream completes.
             this.WhenAnyValue(vm => vm.Value)
-                .Select(v => v ?? Observable.Return(default(T)!))
+                .Select(v =>
+                {
+                    _valueCompleted = false;
+                    return v?.Do(_ => { }, () => _valueCompleted = true) ?? Observable.Return(default(T)!);
+                })
                 .Switch()
                 .ToProperty(this, vm => vm.CurrentValue, out _currentValue);
         }
@@ -38,5 +43,10 @@ namespace NodeNetwork.Toolkit.ValueNode
         /// The latest value of the current Value stream.
         /// </summary>
         public T CurrentValue => _currentValue.Value;
+
+        /// <summary>
+        /// False once the current Value stream has completed: its last value is final.
+        /// </summary>
+        protected override bool CarriesChanges => !_valueCompleted;
     }
 }
