@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Runtime.InteropServices;
 using DynamicData;
 using Intromat.Graphics;
@@ -61,6 +62,8 @@ void main(uint3 i : SV_DispatchThreadID)
     private readonly Dictionary<string, object?> _inputValues = new();
     private byte[]? _byteCode;
     private TextureValue?[]? _customOutputs;
+    // The index of each extra output after a frame has rendered it; never completes.
+    private readonly Subject<int> _renderedOutputs = new();
     private List<InputDesc> _outputDescs = new();
 
     private readonly EndpointGroup _group;
@@ -389,9 +392,12 @@ void main(uint3 i : SV_DispatchThreadID)
                         for (; i < newOutputs.Count; i++) {
                             InputDesc inputDesc = newOutputs[i];
                             NodeOutputViewModel newOutput;
+                            int index = i;
                             if (inputDesc.VariableType == typeof(TextureValue))
                                 newOutput = new CodeGenOutputViewModel<TextureValue>(EPortType.Texture) {
                                     Name = inputDesc.Name,
+                                    Value = _renderedOutputs.Where(n => n == index)
+                                        .Select(n => new TextureValue(_customOutputs![n]!))
                                 };
                             else {
                                 continue;
@@ -466,8 +472,7 @@ void main(uint3 i : SV_DispatchThreadID)
         }
 
         // Output ports are in UAV order. The first UAV writes Output; each further one writes a
-        // texture of its own, which its port hands on as a new value after every frame.
-        List<NodeOutputViewModel> outputs = Outputs.Items.ToList();
+        // texture of its own, which its port hands on through _renderedOutputs after every frame.
         for (int i = 0; i < _outputDescs.Count; i++) {
             TextureValue target = _output!;
             if (i > 0) {
@@ -488,7 +493,7 @@ void main(uint3 i : SV_DispatchThreadID)
         for (int i = 0; i < _outputDescs.Count; i++) {
             context.ComputeShader.SetUnorderedAccessView(_outputDescs[i].Offset, null);
             if (i > 0)
-                ((CodeGenOutputViewModel<TextureValue>)outputs[i]).Value = Observable.Return(new TextureValue(_customOutputs![i]!));
+                _renderedOutputs.OnNext(i);
         }
     }
 
