@@ -27,8 +27,9 @@ namespace Intromat.Controls
             DependencyPropertyChangedEventArgs args)
         {
             var editor = (SourceEditor) obj;
-            // Before the Document exists, incoming text is ignored.
-            if (editor.Document == null) return;
+            // Before the Document exists, incoming text is ignored, and so is text the Document
+            // already holds, such as the echo of typing in the editor.
+            if (editor.Document == null || editor.Document.Text == (string?) args.NewValue) return;
 
             // The caret is clamped because the new text may be shorter, e.g. caret 10 with new
             // text of length 4 becomes 4.

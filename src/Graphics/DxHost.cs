@@ -37,8 +37,16 @@ namespace Intromat.Graphics
         {
             const DeviceCreationFlags renderThreadDeviceFlags =
                 DeviceCreationFlags.Debug;
-            // This device is created on the constructing thread, not on the render thread.
-            Device = new Device(DriverType.Hardware, renderThreadDeviceFlags);
+            // This device is created on the constructing thread, not on the render thread. Without
+            // the Direct3D debug layer the Debug flag fails, so the device is made without it.
+            try
+            {
+                Device = new Device(DriverType.Hardware, renderThreadDeviceFlags);
+            }
+            catch (SharpDX.SharpDXException)
+            {
+                Device = new Device(DriverType.Hardware, DeviceCreationFlags.None);
+            }
             _annotation = Device.ImmediateContext.QueryInterface<UserDefinedAnnotation>();
             _graphicsAnalysis = DebugInterface.TryCreateGraphicsAnalysis();
             _actionQueue = new ConcurrentQueue<RenderDelegate>();
@@ -144,7 +152,8 @@ namespace Intromat.Graphics
 
         private void CreateDevice()
         {
-            var direct3d = new Direct3DEx();
+            // The device keeps its own reference to Direct3D, so the factory is released here.
+            using var direct3d = new Direct3DEx();
 
             // Adapter 0 is used unless an adapter drives the monitor nearest the window. If
             // several match, the last one wins.
@@ -166,6 +175,7 @@ namespace Intromat.Graphics
 
             // FpuPreserve stops Direct3D 9 from lowering FPU precision for managed math.
             // Multithreaded allows the device to be used from more than one thread.
+            D3D9Device?.Dispose();
             D3D9Device = new DeviceEx(
                 direct3d,
                 adapter,

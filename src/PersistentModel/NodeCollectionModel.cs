@@ -51,14 +51,15 @@ public class NodeCollectionModel : IXmlSerializable
 		{
 			while (reader.NodeType != XmlNodeType.EndElement)
 			{
-				// An element whose name isn't a known node type is never consumed, so this loop
-				// does not move past it.
+				// An element whose name isn't a known node type, a comment or whitespace is skipped.
 				if (_nodeTypes.TryGetValue(reader.Name, out var nodeType))
 				{
 					var nodeSerializer = new XmlSerializer(nodeType);
 					var nodeModel = (NodeModelBase) nodeSerializer.Deserialize(reader);
 					Items.Add(nodeModel);
 				}
+				else
+					reader.Skip();
 			}
 
 			reader.ReadEndElement();

@@ -179,7 +179,8 @@ class ProjectSerializer
 			var subnetVm = new CodeGenNetworkViewModel(documentVm, group.Name!);
 			
 			// The inner pre-load runs first because it sets baseGroupVm.IOBinding, which the port
-			// creation below reads.
+			// creation below reads. A group stored without a network gets an empty subnet.
+			group.Network ??= new NetworkModel();
 			PreLoadNetwork(group.Network, documentVm, baseGroupVm, subnetVm, out var innerNodeMap);
 
 			var ioBinding = baseGroupVm.IOBinding;

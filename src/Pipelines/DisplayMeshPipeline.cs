@@ -33,9 +33,10 @@ namespace Intromat.Pipelines
 
         /// <summary>
         /// Vertex IDs 0 to 3 give uv (0,0), (1,0), (0,1) and (1,1), which form a quad covering clip
-        /// space as a triangle strip. Because uv is not flipped, v rises with screen y.
+        /// space as a triangle strip. Clip y points up, so it is 1 - 2v and texture row 0 draws at
+        /// the top.
         /// </summary>
-        const string _vertexShader = @"void main(in uint i : SV_VertexID, out float2 uv : TEXCOORD, out float4 pos : SV_Position) { uv = float2(i % 2, i / 2); pos = float4(uv * 2 - 1, 0.5, 1); }";
+        const string _vertexShader = @"void main(in uint i : SV_VertexID, out float2 uv : TEXCOORD, out float4 pos : SV_Position) { uv = float2(i % 2, i / 2); pos = float4(uv.x * 2 - 1, 1 - uv.y * 2, 0.5, 1); }";
         /// <summary>
         /// Alpha is forced to 1, so texture transparency never reaches the target.
         /// </summary>

@@ -33,9 +33,10 @@ namespace Intromat.Pipelines
 
         /// <summary>
         /// IDs 0 to 3 give uv corners (0,0), (1,0), (0,1) and (1,1), which the triangle strip turns
-        /// into a quad covering clip space.
+        /// into a quad covering clip space. Clip y points up, so it is 1 - 2v and texture row 0
+        /// draws at the top.
         /// </summary>
-        const string _vertexShader = @"void main(in uint i : SV_VertexID, out float2 uv : TEXCOORD, out float4 pos : SV_Position) { uv = float2(i % 2, i / 2); pos = float4(uv * 2 - 1, 0.5, 1); }";
+        const string _vertexShader = @"void main(in uint i : SV_VertexID, out float2 uv : TEXCOORD, out float4 pos : SV_Position) { uv = float2(i % 2, i / 2); pos = float4(uv.x * 2 - 1, 1 - uv.y * 2, 0.5, 1); }";
         const string _pixelShader = @"Texture2D t; SamplerState s; float4 main(in float2 uv : TEXCOORD) : SV_Target0 { return float4(t.Sample(s, uv).xyz, 1); }";
 
         public DisplayTexturePipeline(Device device, DeviceContext context)

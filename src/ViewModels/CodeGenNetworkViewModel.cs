@@ -69,17 +69,8 @@ namespace Intromat.ViewModels
 			var inputConnectionChanged = nodeInputChanged.AutoRefreshOnObservable(input => input.Connections.Connect())
 			                                             .SelectMany(input => input.Connections.Items);
 
-			var nodeOutputChanged = nodesChanged.AutoRefreshOnObservable(node => node.Outputs.Connect(), scheduler: null)
-			                                    .SelectMany(node => node.Outputs.Items);
-
-			var outputConnectionChanged = nodeOutputChanged.AutoRefreshOnObservable(output => output.Connections.Connect())
-			                                               .SelectMany(output => output.Connections.Items);
-
-			// Each connection shows up in both an input's and an output's list; zipping the two
-			// streams lets each link be recorded once, taking the input side's value.
-			var connectionChanged = inputConnectionChanged.Zip(outputConnectionChanged, (x, _) => x);
-
-			connectionChanged.ActOnEveryObject(OnConnectionAdded, OnConnectionDeleted);
+			// Each connection ends at exactly one input, so the input side lists every link once.
+			inputConnectionChanged.ActOnEveryObject(OnConnectionAdded, OnConnectionDeleted);
 
 			GroupNodes = ReactiveCommand.CreateFromTask(async () => {
 				                            // A null name means the prompt was cancelled, so

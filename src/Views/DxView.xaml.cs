@@ -200,8 +200,8 @@ namespace Intromat.Views
         }
 
         /// <summary>
-        /// The check uses layout units rounded up; the DPI scale is read but not applied to the
-        /// pixel size.
+        /// The check uses layout units scaled to device pixels and rounded up, so the image stays
+        /// sharp on a display scaled above 100 percent.
         /// </summary>
         private void CheckHostSize()
         {
@@ -218,8 +218,8 @@ namespace Intromat.Views
                     dpiScaleY = hwndTarget.TransformToDevice.M22;
                 }
 
-                int pixelWidth = (int)Math.Ceiling(this.ActualWidth);
-                int pixelHeight = (int)Math.Ceiling(this.ActualHeight);
+                int pixelWidth = (int)Math.Ceiling(this.ActualWidth * dpiScaleX);
+                int pixelHeight = (int)Math.Ceiling(this.ActualHeight * dpiScaleY);
                 // Clamps each side to at least 1, because a zero-sized texture cannot be created;
                 // for example a width of 0.4 rounds up to 1.
                 pixelWidth = pixelWidth > 1 ? pixelWidth : 1;
@@ -378,7 +378,7 @@ namespace Intromat.Views
                         _depthBufferView = new DepthStencilView(d3d11Device, _depthBufferTexture, depthViewDesc);
 
                         // open the shared transfer buffer as a Direct3D 9 texture
-                        var transferResource = _transferBuffer.QueryInterface<SharpDX.DXGI.Resource>();
+                        using var transferResource = _transferBuffer.QueryInterface<SharpDX.DXGI.Resource>();
                         var handle = transferResource.SharedHandle;
                         
 

@@ -97,20 +97,20 @@ namespace Intromat.Views
 			this.WhenActivated(d =>
 			{
 				_treeView.ItemsSource = ViewModel!.TreeRoot;
-				// This subscription and the DataContextChanged ones below are not added to d, so
-				// they are not tied to deactivation like the command bindings.
-				_treeView.Events().MouseDoubleClick.Subscribe(OnTreeViewDoubleClicked);
+				// This subscription and the DataContextChanged ones below are disposed with d,
+				// like the command bindings.
+				_treeView.Events().MouseDoubleClick.Subscribe(OnTreeViewDoubleClicked).DisposeWith(d);
 
 				// select the right things to dig into menu bindings
-				projectMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentProject = (ProjectViewModel)args.NewValue);
+				projectMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentProject = (ProjectViewModel)args.NewValue).DisposeWith(d);
 				// A context menu takes the DataContext of the tree item it opened on; recording it
 				// here gives the commands the item to act on, and the cast throws if a menu is
 				// attached to an item of another type. A closed menu's DataContext goes null while
 				// the command's dialog is open, so null is ignored and the last item is kept; the
 				// next opening sets the new item.
-				moduleMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentModule = (ModuleViewModel)args.NewValue);
-				folderMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFolder = (FolderViewModel)args.NewValue);
-				documentMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFile = (FileViewModel)args.NewValue);
+				moduleMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentModule = (ModuleViewModel)args.NewValue).DisposeWith(d);
+				folderMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFolder = (FolderViewModel)args.NewValue).DisposeWith(d);
+				documentMenu.Events().DataContextChanged.Where(args => args.NewValue != null).Subscribe(args => ViewModel!.CurrentFile = (FileViewModel)args.NewValue).DisposeWith(d);
 
 				// apply command bindings to menu buttons
 				this.BindCommand(ViewModel,	vm => vm.NewModule,		v => v._newModuleButton		).DisposeWith(d);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Reactive.Disposables;
+using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Intromat.Graphics;
@@ -31,9 +32,10 @@ namespace Intromat.Views
                                    // renders through it.
                                    dxHost.Load(this);
 
-                                   // This subscription is not added to d, so each activation adds
-                                   // another Unloaded handler that calls Unload.
-                                   this.Events().Unloaded.Subscribe(_ => dxHost.Unload());
+                                   // Deactivation runs on the same Unloaded event and would drop a
+                                   // subscription added to d before it fires, so this one ends
+                                   // itself after calling Unload once.
+                                   this.Events().Unloaded.Take(1).Subscribe(_ => dxHost.Unload());
 
                                    this.OneWayBind(ViewModel, vm => vm.PropertiesContext, v => v._propertiesView.ViewModel)
                                        .DisposeWith(d);
@@ -72,7 +74,7 @@ namespace Intromat.Views
                                                                                      dlg.ShowDialog() == true
                                                                                          ? dlg.FileName
                                                                                          : null);
-                                                                             });
+                                                                             }).DisposeWith(d);
                                    
                                    ViewModel.SelectName.RegisterHandler(interaction =>
                                                                         {
@@ -80,7 +82,7 @@ namespace Intromat.Views
                                                                             // returns for the given prompt.
                                                                             interaction.SetOutput(UserInputWindow.Show(
                                                                                 this, interaction.Input));
-                                                                        });
+                                                                        }).DisposeWith(d);
                                    
                                    ViewModel.SelectTypeAndFileName.RegisterHandler(interaction =>
                                                                                    {
@@ -89,7 +91,7 @@ namespace Intromat.Views
                                                                                        interaction.SetOutput(
                                                                                            NewFileWindow.Show(
                                                                                                this, ViewModel));
-                                                                                   });
+                                                                                   }).DisposeWith(d);
 
                                    // Open files are handed to AvalonDock as a plain source, not a
                                    // ReactiveUI binding, so nothing here releases it on

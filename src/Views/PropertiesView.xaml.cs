@@ -22,14 +22,14 @@ namespace Intromat.Views
                 {
                     // Rebuilds the grid definitions whenever the selected object changes or its
                     // descriptor list adds or removes items; Switch drops the previous object's
-                    // list subscription so only the current list drives the grid.
+                    // list subscription so only the current list drives the grid, and an object
+                    // without a list clears the definitions.
                     this.WhenAnyValue(v => v.ViewModel.SelectedObject.PropertyDescriptors)
-                        .Where(l => l != null)
-                        .Select(l => l.Connect())
+                        .Select(l => l == null ? Observable.Return(l) : l.Connect().Select(_ => l))
                         .Switch()
                         .Subscribe(
-                            _ => PropertyGrid.PropertyDefinitions =
-                                CreatePropertyDefinitions(ViewModel.SelectedObject.PropertyDescriptors))
+                            l => PropertyGrid.PropertyDefinitions =
+                                CreatePropertyDefinitions(l))
                         .DisposeWith(d);
                     this.OneWayBind(
                             ViewModel,

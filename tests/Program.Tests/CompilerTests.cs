@@ -72,5 +72,15 @@ namespace Program.Tests
 
             Assert.Throws<VariableOutOfScopeException>(() => loop.Compile(new CompilerContext(), new StringBuilder()));
         }
+
+        [Fact]
+        public void StringLiteralIsEscapedForLua()
+        {
+            var sb = new StringBuilder();
+
+            new StringLiteralValue { Value = "say \"hi\"\\n\r\nend" }.Compile(new CompilerContext(), sb);
+
+            Assert.Equal(@"""say \""hi\""\\n\r\nend""", sb.ToString());
+        }
     }
 }

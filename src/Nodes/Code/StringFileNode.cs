@@ -93,14 +93,15 @@ namespace Intromat.Nodes.Code
                             .Where(e => e.FullPath == FullPath);
 
                         // Throttle folds a burst of events from one save into a single read, 100
-                        // ms after the last event. StartWith emits the current contents as soon as
-                        // the stream is subscribed.
+                        // ms after the last event. A read that fails (the file is gone or still
+                        // locked) is skipped, so the stream stays open for the next event.
+                        // StartWith emits the current contents as soon as the stream is subscribed.
                         var observable = renamedObservable.Merge(changedObservable)
                             .Throttle(TimeSpan.FromMilliseconds(100))
-                            .Select(_ => new StringLiteralValue
+                            .SelectMany(_ => Observable.Defer(() => Observable.Return(new StringLiteralValue
                             {
                                 Value = File.ReadAllText(FullPath)
-                            })
+                            })).Catch<StringLiteralValue, IOException>(_ => Observable.Empty<StringLiteralValue>()))
                             .StartWith(new StringLiteralValue
                             {
                                 Value = File.ReadAllText(FullPath)

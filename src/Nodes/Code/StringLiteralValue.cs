@@ -13,8 +13,9 @@ namespace Intromat.Nodes.Code
 
         public override void Compile(CompilerContext context, StringBuilder sb)
         {
-            // Value is placed between double quotes as it is. A null Value yields "".
-            sb.Append("\"" + Value + "\"");
+            // Value is placed between double quotes with backslashes, quotes and line breaks
+            // escaped, so the Lua string reads back as the same text. A null Value yields "".
+            sb.Append("\"" + Value?.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r") + "\"");
         }
 
         public override string Evaluate()

@@ -174,7 +174,7 @@ namespace Intromat.Nodes.Textures
             context.ComputeShader.Set(_cs);
             context.ComputeShader.SetUnorderedAccessView(0, _output!.UnorderedAccessView);
             // Each thread group covers 16x16 pixels, matching numthreads in the shader.
-            context.Dispatch(_texDesc.Width / 16, _texDesc.Height / 16, 1);
+            context.Dispatch((_texDesc.Width + 15) / 16, (_texDesc.Height + 15) / 16, 1);
             // The slots are unbound so the textures can be bound elsewhere, for example as an
             // output, without a read/write conflict.
             context.ComputeShader.SetShaderResource(0, null);

@@ -281,26 +281,27 @@ void main(uint3 i : SV_DispatchThreadID)
                         errors.Add("The shader doesn't contain any UAV suitable for the texture output");
                     }
 
-                    // Inputs are kept as long as their name still appears in the new reflection.
-                    // This lets wired connections and edited values survive a recompile that
-                    // leaves a parameter in place. Removal runs backwards so RemoveAt does not
-                    // shift entries still to be visited.
+                    // Inputs are kept as long as their name and type still appear in the new
+                    // reflection, and take the new slot and offset. This lets wired connections
+                    // and edited values survive a recompile that leaves a parameter in place.
+                    // Removal runs backwards so RemoveAt does not shift entries still to be
+                    // visited.
                     Inputs.Edit(inputs => {
                         for (int i = _customInputs.Count - 1; i >= 0; i--) {
                             (NodeInputViewModel existingInput, InputDesc existingInputDesc) = _customInputs[i];
-                            if (newInputs.All(inputDesc => inputDesc.Name != existingInput.Name)) {
+                            InputDesc? keptDesc = newInputs.FirstOrDefault(inputDesc => inputDesc.Name == existingInput.Name && inputDesc.VariableType == existingInputDesc.VariableType);
+                            if (keptDesc == null) {
                                 inputs.Remove(existingInput);
                                 _customInputs.RemoveAt(i);
-                            }
+                            } else
+                                _customInputs[i] = (existingInput, keptDesc);
                         }
 
                         int maxTextureIndex = 0;
                         foreach (InputDesc newInputDesc in newInputs) {
                             NodeInputViewModel newInput;
-                            // Record equality compares index, offset, type and name. An input
-                            // whose name survived but whose offset or type changed fails this
-                            // test, so a second input with the same name is created beside the
-                            // kept one.
+                            // Record equality compares index, offset, type and name. A kept
+                            // input already holds its new description, so it passes this test.
                             if (_customInputs.Any(i => i.desc == newInputDesc)) {
                                 // already created - we don't have to do anything here
                                 continue;
@@ -484,7 +485,7 @@ void main(uint3 i : SV_DispatchThreadID)
 
         context.ComputeShader.Set(_cs);
         // Each thread group covers 16x16 pixels, matching numthreads in the default source.
-        context.Dispatch(_texDesc.Width / 16, _texDesc.Height / 16, 1);
+        context.Dispatch((_texDesc.Width + 15) / 16, (_texDesc.Height + 15) / 16, 1);
 
         // Unbinding lets these textures be bound elsewhere without a read/write conflict.
         foreach ((NodeInputViewModel endpoint, InputDesc desc) in _customInputs)
@@ -507,6 +508,7 @@ void main(uint3 i : SV_DispatchThreadID)
                 SamplerStateDescription samplerDescription = SamplerStateDescription.Default();
                 samplerDescription.AddressU = samplerDescription.AddressV = samplerDescription.AddressW = samplerLiteralValue.Value.Address;
                 samplerDescription.Filter = samplerLiteralValue.Value.Filter;
+                samplerLiteralValue.SamplerState?.Dispose();
                 samplerLiteralValue.SamplerState = new SamplerState(device, samplerDescription);
             }
         }

@@ -180,9 +180,9 @@ namespace Intromat.Nodes.Textures
             // The output texture is bound for the dispatch and unbound right after so it can be
             // read elsewhere.
             context.ComputeShader.SetUnorderedAccessView(0, _output.UnorderedAccessView);
-            // Groups are 16x16 threads and the division truncates, so a 100-pixel width gives 6
-            // groups and the last 4 columns are left unwritten.
-            context.Dispatch(_texDesc.Width / 16, _texDesc.Height / 16, 1);
+            // Groups are 16x16 threads and the count rounds up, so a 100-pixel width gives 7
+            // groups; writes past the texture's edge are dropped.
+            context.Dispatch((_texDesc.Width + 15) / 16, (_texDesc.Height + 15) / 16, 1);
             context.ComputeShader.SetUnorderedAccessView(0, null);
         }
 

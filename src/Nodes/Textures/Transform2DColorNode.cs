@@ -215,7 +215,7 @@ namespace Intromat.Nodes.Textures
             context.ComputeShader.SetSampler(0, _samplerState);
             context.ComputeShader.Set(_cs);
             context.ComputeShader.SetUnorderedAccessView(0, _output?.UnorderedAccessView);
-            context.Dispatch(_texDesc.Width / 16, _texDesc.Height / 16, 1);
+            context.Dispatch((_texDesc.Width + 15) / 16, (_texDesc.Height + 15) / 16, 1);
             context.ComputeShader.SetShaderResource(0, null);
             context.ComputeShader.SetUnorderedAccessView(0, null);
         }

@@ -16,7 +16,7 @@ public class GroupModel : NodeModelBase
 	public List<GroupEndpointModel> Outputs { get; set; } = new();
     
 	/// <summary>
-	/// Null means no inner network; LoadNetwork hands it straight to PreLoadNetwork.
+	/// Null means no inner network; loading gives the group an empty subnet.
 	/// </summary>
 	public NetworkModel? Network { get; set; } = null;
     
