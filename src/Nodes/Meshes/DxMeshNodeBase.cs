@@ -12,7 +12,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Linq;
 using static System.Reactive.Linq.Observable;
 
-namespace Intromat.Nodes.Meshs
+namespace Intromat.Nodes.Meshes
 {
     /// <summary>
     /// Abstract base for mesh nodes drawn on the graphics card; subclasses add device resources by
