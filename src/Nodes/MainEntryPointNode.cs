@@ -30,20 +30,20 @@ namespace Intromat.Nodes
         {
             Name = "Main";
             // No group is set, so this port is shown outside any endpoint group.
-            OnClickFlow = new CodeGenInputViewModel<IStatement>(ViewModels.EPortType.Execution)
+            EntryPointFlow = new CodeGenInputViewModel<IStatement>(ViewModels.EPortType.Execution)
             {
                 Name = "Entry point"
             };
-            Inputs.Add(OnClickFlow);
+            Inputs.Add(EntryPointFlow);
 
             // The node's preview shows the code compiled from the flow arriving at the entry point.
-            Preview = new CodePreviewViewModel(OnClickFlow.ValueChanged);
+            Preview = new CodePreviewViewModel(EntryPointFlow.ValueChanged);
         }
 
         public override PersistentModel.NodeModelBase CreateModel()
         {
             return new MainEntryPointModel();
         }
-        public ValueNodeInputViewModel<IStatement> OnClickFlow { get; }
+        public ValueNodeInputViewModel<IStatement> EntryPointFlow { get; }
     }
 }

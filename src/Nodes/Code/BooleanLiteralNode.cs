@@ -26,9 +26,7 @@ namespace Intromat.Nodes.Code
     {
         static BooleanLiteralNode()
         {
-            var locator = Splat.Locator.CurrentMutable;
-
-            locator.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<BooleanLiteralNode>));
+            Splat.Locator.CurrentMutable.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<BooleanLiteralNode>));
         }
 
         public BooleanLiteralNode() : base(NodeType.Literal)

@@ -27,9 +27,7 @@ namespace Intromat.Nodes.Code
     {
         static FloatLiteralNode()
         {
-            var locator = Splat.Locator.CurrentMutable;
-
-            locator.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<FloatLiteralNode>));
+            Splat.Locator.CurrentMutable.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<FloatLiteralNode>));
         }
 
         public FloatLiteralNode() : base(NodeType.Literal)

@@ -26,12 +26,12 @@ namespace Intromat.Nodes.Meshes
 
         protected DxMeshNodeBase()
         {
-            var transform2DGroup = new EndpointGroup("Mesh");
+            var meshGroup = new EndpointGroup("Mesh");
 
             Output = new CodeGenOutputViewModel<MeshValue>(EPortType.Mesh)
             {
                 Name = "Output",
-                Group = transform2DGroup
+                Group = meshGroup
             };
             Outputs.Add(Output);
 
@@ -40,8 +40,7 @@ namespace Intromat.Nodes.Meshes
             // The pipeline runs only once the node has a parent, coalesces bursts of input changes
             // over one millisecond, and moves the work onto the render dispatcher so device calls
             // stay on that thread.
-            Output.Value = ReactiveUI.WhenAnyObservableMixin.WhenAnyObservable(
-                    this,
+            Output.Value = this.WhenAnyObservable(
                     vm => vm.ParentChanged,
                     vm => vm.AnyInputChanged,
                     (parent, _) => parent)
@@ -97,14 +96,14 @@ namespace Intromat.Nodes.Meshes
         {
             base.SaveModel(model);
 
-            var mesh = (Nodes.Meshes.DxMeshModelBase)model;
+            var mesh = (DxMeshModelBase)model;
         }
 
         public override void LoadModel(NodeModelBase model)
         {
             base.LoadModel(model);
 
-            var mesh = (Nodes.Meshes.DxMeshModelBase)model;
+            var mesh = (DxMeshModelBase)model;
         }
     }
 }

@@ -159,7 +159,7 @@ void main(uint3 i : SV_DispatchThreadID)
             cb.Dispose();
         _constantBuffers.Clear();
 
-        ShaderFlags flags = 0;
+        ShaderFlags flags = ShaderFlags.None;
         flags |= ShaderFlags.Debug;
 
         List<string> errors = new();
@@ -190,10 +190,10 @@ void main(uint3 i : SV_DispatchThreadID)
                         InputBindingDescription bindingDescription = reflection.GetResourceBindingDescription(i);
                         switch (bindingDescription.Type) {
                             case ShaderInputType.ConstantBuffer:
-                                ConstantBuffer constanteBufferReflection =
+                                ConstantBuffer constantBufferReflection =
                                     reflection.GetConstantBuffer(bindingDescription.Name);
                                 int constantBufferIndex = bindingDescription.BindPoint;
-                                int size = constanteBufferReflection.Description.Size;
+                                int size = constantBufferReflection.Description.Size;
 
                                 var bufferDesc = new BufferDescription(size,
                                     ResourceUsage.Dynamic,
@@ -205,9 +205,9 @@ void main(uint3 i : SV_DispatchThreadID)
                                 // ConstantBufferIndex of its inputs and bound at that slot.
                                 _constantBuffers[constantBufferIndex] = new Buffer(device, bufferDesc);
 
-                                for (int j = 0; j < constanteBufferReflection.Description.VariableCount; j++) {
+                                for (int j = 0; j < constantBufferReflection.Description.VariableCount; j++) {
                                     ShaderReflectionVariable? variableReflection =
-                                        constanteBufferReflection.GetVariable(j);
+                                        constantBufferReflection.GetVariable(j);
                                     ShaderTypeDescription variableTypeDescription = variableReflection.GetVariableType().Description;
                                     Type? variableType = variableTypeDescription.Type switch {
                                         ShaderVariableType.Float => typeof(float),
@@ -297,7 +297,6 @@ void main(uint3 i : SV_DispatchThreadID)
                                 _customInputs[i] = (existingInput, keptDesc);
                         }
 
-                        int maxTextureIndex = 0;
                         foreach (InputDesc newInputDesc in newInputs) {
                             NodeInputViewModel newInput;
                             // Record equality compares index, offset, type and name. A kept
@@ -335,14 +334,11 @@ void main(uint3 i : SV_DispatchThreadID)
                                 // editors, so the output size follows that input. A missing
                                 // texture reports 0.
                                 if (newInputDesc.Offset == 0) {
-                                    var singleTextureValueChanged = (CodeGenInputViewModel<TextureValue>) newInput;
-                                    WidthEditor.InputValueProvider = singleTextureValueChanged.ValueChanged.Select(input => input?.Width ?? 0);
-                                    HeightEditor.InputValueProvider = singleTextureValueChanged.ValueChanged.Select(input => input?.Height ?? 0);
+                                    var textureInput = (CodeGenInputViewModel<TextureValue>) newInput;
+                                    WidthEditor.InputValueProvider = textureInput.ValueChanged.Select(input => input?.Width ?? 0);
+                                    HeightEditor.InputValueProvider = textureInput.ValueChanged.Select(input => input?.Height ?? 0);
                                 }
                             } else if (newInputDesc.VariableType == typeof(SamplerLiteralValue)) {
-                                // maxTextureIndex is only accumulated here. It is not read
-                                // afterwards in this method.
-                                maxTextureIndex = Math.Max(maxTextureIndex, newInputDesc.Offset);
                                 newInput = new CodeGenInputViewModel<ITypedExpression<SamplerDesc>>(EPortType.None) {
                                     Name = newInputDesc.Name,
                                     Group = _group,
@@ -391,12 +387,12 @@ void main(uint3 i : SV_DispatchThreadID)
                         }
                         
                         for (; i < newOutputs.Count; i++) {
-                            InputDesc inputDesc = newOutputs[i];
+                            InputDesc outputDesc = newOutputs[i];
                             NodeOutputViewModel newOutput;
                             int index = i;
-                            if (inputDesc.VariableType == typeof(TextureValue))
+                            if (outputDesc.VariableType == typeof(TextureValue))
                                 newOutput = new CodeGenOutputViewModel<TextureValue>(EPortType.Texture) {
-                                    Name = inputDesc.Name,
+                                    Name = outputDesc.Name,
                                     Value = _renderedOutputs.Where(n => n == index)
                                         .Select(n => new TextureValue(_customOutputs![n]!))
                                 };

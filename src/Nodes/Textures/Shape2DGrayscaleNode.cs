@@ -129,13 +129,13 @@ namespace Intromat.Nodes.Textures
         {
             base.SaveModel(model);
             var m = (Shape2DGrayscaleModel)model;
-            m.Tiling = (Code.IntLiteralModel?)TilingEditor.CreateModel();
+            m.Tiling = TilingEditor.CreateModel();
             m.Pattern = (Shape2DGrayscaleModel.EPattern)PatternEditor.Value;
-            m.Scale = (Code.FloatLiteralModel?)ScaleEditor.CreateModel();
-            m.SizeX = (Code.FloatLiteralModel?)SizeXEditor.CreateModel();
-            m.SizeY = (Code.FloatLiteralModel?)SizeYEditor.CreateModel();
-            m.Angle = (Code.FloatLiteralModel?)AngleEditor.CreateModel();
-            m.Rotate45 = (Code.BooleanLiteralModel?)Rotate45Editor.CreateModel();
+            m.Scale = ScaleEditor.CreateModel();
+            m.SizeX = SizeXEditor.CreateModel();
+            m.SizeY = SizeYEditor.CreateModel();
+            m.Angle = AngleEditor.CreateModel();
+            m.Rotate45 = Rotate45Editor.CreateModel();
         }
         public override void LoadModel(NodeModelBase model)
         {
@@ -159,7 +159,7 @@ namespace Intromat.Nodes.Textures
             context.MapSubresource(_constantBuffer, MapMode.WriteDiscard, MapFlags.None, out var data);
             unsafe
             {
-                // Both spans alias the same mapped memory; ints and floats go into alternating
+                // Both spans alias the same mapped memory; ints and floats go into their
                 // slots by index, matching the cbuffer layout.
                 var fdata = new Span<float>(data.DataPointer.ToPointer(), 8);
                 var idata = new Span<int>(data.DataPointer.ToPointer(), 8);
@@ -196,12 +196,12 @@ namespace Intromat.Nodes.Textures
             var cbdesc = new BufferDescription(32, ResourceUsage.Dynamic, BindFlags.ConstantBuffer, CpuAccessFlags.Write, ResourceOptionFlags.None, 0);
             _constantBuffer = new Buffer(device, cbdesc);
 
-            var sflags = new SharpDX.D3DCompiler.ShaderFlags();
+            var shaderFlags = SharpDX.D3DCompiler.ShaderFlags.None;
             // The shader is compiled with debug information on every device creation.
-            sflags |= SharpDX.D3DCompiler.ShaderFlags.Debug;
+            shaderFlags |= SharpDX.D3DCompiler.ShaderFlags.Debug;
             // Compiled at runtime from the source string above for shader model 5.0 with entry
             // point main.
-            _cs = new ComputeShader(device, SharpDX.D3DCompiler.ShaderBytecode.Compile(_computeShader, "main", "cs_5_0", sflags).Bytecode);
+            _cs = new ComputeShader(device, SharpDX.D3DCompiler.ShaderBytecode.Compile(_computeShader, "main", "cs_5_0", shaderFlags).Bytecode);
         }
     }
 }

@@ -47,9 +47,9 @@ namespace Intromat.Nodes.Textures
             base.SaveModel(model);
             var m = (SolidColorModel)model;
 
-            m.Red = (Code.IntLiteralModel?)RedEditor.CreateModel();
-            m.Green = (Code.IntLiteralModel?)GreenEditor.CreateModel();
-            m.Blue = (Code.IntLiteralModel?)BlueEditor.CreateModel();
+            m.Red = RedEditor.CreateModel();
+            m.Green = GreenEditor.CreateModel();
+            m.Blue = BlueEditor.CreateModel();
         }
         public override void LoadModel(NodeModelBase model)
         {

@@ -19,9 +19,7 @@ namespace Intromat.Nodes.Textures
         private ComputeShader? _cs;
         static Transform2DColorNode()
         {
-            var locator = Splat.Locator.CurrentMutable;
-
-            locator.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<Transform2DColorNode>));
+            Splat.Locator.CurrentMutable.Register(() => new Views.CodeGenNodeView(), typeof(IViewFor<Transform2DColorNode>));
         }
 
         public Transform2DColorNode()
