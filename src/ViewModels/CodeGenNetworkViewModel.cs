@@ -47,7 +47,7 @@ namespace Intromat.ViewModels
 			             .Select<IChangeSet<NodeViewModel>, ReactiveObject>(_ => SelectedNodes.Count == 1
 				                          ? SelectedNodes.Items.First()
 				                          : this)
-			             .StartWith(this as ReactiveObject)
+			             .StartWith(this)
 			             .Cast<IRefreshProperties>()
 			             .ToProperty(this, vm => vm.SelectedObject, out _selectedObject);
 
@@ -92,7 +92,7 @@ namespace Intromat.ViewModels
 					                            return;
 
 				                            var groupVm = (GroupNodeViewModel)binding.GroupNode;
-				                            var subnetVm = (CodeGenNetworkViewModel)groupVm.Subnet;
+				                            var subnetVm = groupVm.Subnet;
 
 				                            // The group node and its subnet share the chosen name
 				                            // so the breadcrumb and the node title match.
@@ -114,8 +114,7 @@ namespace Intromat.ViewModels
 			UngroupNodes = ReactiveCommand.Create(() => {
 				                              var selectedGroupNode = SelectedNodes.Items.First() as GroupNodeViewModel;
 
-				                              var binding = (CodeNodeGroupIOBinding)selectedGroupNode.IOBinding;
-				                              document.MainViewModel.Grouper.Ungroup(binding);
+				                              document.MainViewModel.Grouper.Ungroup(selectedGroupNode.IOBinding);
 			                              },
 			                              isGroupSelected);
 

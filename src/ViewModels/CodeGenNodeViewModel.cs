@@ -24,7 +24,7 @@ namespace Intromat.ViewModels
     {
         static CodeGenNodeViewModel()
         {
-            // Runs once per closed type, so each node view model is bound to its view before any
+            // Runs once, before first use, so node view models are bound to their view before any
             // instance is shown.
             Locator.CurrentMutable.Register(() => new CodeGenNodeView(), typeof(IViewFor<CodeGenNodeViewModel>));
         }
@@ -35,29 +35,29 @@ namespace Intromat.ViewModels
 
             Guid = Guid.NewGuid();
             
-            var dxh = Locator.Current.GetService<DxHost>();
+            var dxHost = Locator.Current.GetService<DxHost>();
             // Change sets are delivered on the DirectX host's main dispatcher, so the derived
             // lists change on that thread only.
-            var leftPort = Inputs.Connect().Cast(vm => (Endpoint) vm).ObserveOn(dxh.MainDispatcher);
-            var rightPort = Outputs.Connect().Cast(vm => (Endpoint) vm).ObserveOn(dxh.MainDispatcher);
-            var leftExecPort = leftPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
+            var inputs = Inputs.Connect().Cast(vm => (Endpoint) vm).ObserveOn(dxHost.MainDispatcher);
+            var outputs = Outputs.Connect().Cast(vm => (Endpoint) vm).ObserveOn(dxHost.MainDispatcher);
+            var leftInputs = inputs.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
             // Outputs can sit on the left too (execution outputs are placed there), so each column
             // joins inputs and outputs by position; Or keeps the two lists' indices apart.
-            var leftVarPort = rightPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
-            var leftCombPort = leftExecPort.Or(leftVarPort);
-            var rightExecPort = leftPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
-            var rightVarPort = rightPort.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
-            var rightCombPort = rightExecPort.Or(rightVarPort);
+            var leftOutputs = outputs.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Left);
+            var leftColumn = leftInputs.Or(leftOutputs);
+            var rightInputs = inputs.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
+            var rightOutputs = outputs.Filter(e => e.PortPosition == NodeNetwork.ViewModels.PortPosition.Right);
+            var rightColumn = rightInputs.Or(rightOutputs);
             // Re-applies the filter whenever a port's visibility flips. Internal ports never
             // appear. Every port must be a CodeGenPortViewModel, or the cast throws.
-            LeftEndpoints = leftCombPort.AutoRefreshOnObservable(e => ((CodeGenPortViewModel)e.Port).IsPortVisibleChanged
+            LeftEndpoints = leftColumn.AutoRefreshOnObservable(e => ((CodeGenPortViewModel)e.Port).IsPortVisibleChanged
             ).Filter(e => ((CodeGenPortViewModel)e.Port) is { PortType: not EPortType.Internal, IsPortVisible: true }).AsObservableList();
-            RightEndpoints = rightCombPort.AutoRefreshOnObservable(e => ((CodeGenPortViewModel)e.Port).IsPortVisibleChanged
+            RightEndpoints = rightColumn.AutoRefreshOnObservable(e => ((CodeGenPortViewModel)e.Port).IsPortVisibleChanged
             ).Filter(e => ((CodeGenPortViewModel)e.Port) is { PortType: not EPortType.Internal, IsPortVisible: true }).AsObservableList();
 
             // Only endpoints that are not hidden and have an editor become grid rows. The index
             // passed by Transform goes into the descriptor.
-            PropertyDescriptors = leftPort.Or(rightPort)
+            PropertyDescriptors = inputs.Or(outputs)
                 .Where(e => e.Visibility != EndpointVisibility.Hidden && e.Editor != null)
                 .Transform(CreateEndpointPropertyDescriptor)
                 .AsObservableList();

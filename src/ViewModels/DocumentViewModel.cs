@@ -23,9 +23,7 @@ public sealed class DocumentViewModel : FileViewModel
     /// </summary>
     public static DocumentViewModel CreateDefault(MainViewModel mainVm, ModuleViewModel module, FolderViewModel parent, string name)
     {
-        var doc = new DocumentViewModel(mainVm, module, parent, name);
-
-        return doc;
+        return new DocumentViewModel(mainVm, module, parent, name);
     }
 
     public BreadcrumbBarViewModel NetworkBreadcrumbBar { get; } = new();

@@ -215,7 +215,7 @@ namespace Intromat.ViewModels
             // so any subfolder selection is dropped.
             set
             {
-                // Whenever the user selects a model, we start working with the top-level folder.
+                // Whenever the user selects a module, we start working with the top-level folder.
                 this.RaiseAndSetIfChanged(ref _currentModule, value);
                 // This works because a module is a FolderViewModel; a null module clears
                 // CurrentFolder and disables the folder commands.

@@ -53,7 +53,7 @@ namespace Intromat.ViewModels
             var project = new ProjectViewModel(name, Path.GetFullPath(fullPath));
             string dir = Path.GetDirectoryName(fullPath);
             // Every new project starts with one module named Module1 beside the project file.
-            project.Modules.Add(ModuleViewModel.CreateDefault(mainVm, project, Path.Combine(dir, $"Module1")));
+            project.Modules.Add(ModuleViewModel.CreateDefault(mainVm, project, Path.Combine(dir, "Module1")));
 
             return project;
         }

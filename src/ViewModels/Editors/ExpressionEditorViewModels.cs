@@ -25,8 +25,8 @@ namespace Intromat.ViewModels.Editors
         private T _customValue = default;
         private ERelativeSource _relativeSource;
 
-        private System.IObservable<T> _parentValueProvider;
-        private System.IObservable<T> _inputValueProvider;
+        private IObservable<T> _parentValueProvider;
+        private IObservable<T> _inputValueProvider;
 
         private readonly ObservableAsPropertyHelper<T> _parentValue;
         private readonly ObservableAsPropertyHelper<T> _inputValue;
@@ -94,12 +94,12 @@ namespace Intromat.ViewModels.Editors
 
         protected LiteralValueBase<T> CreateLiteralValue(T parentValue, T inputValue, T customValue, ERelativeSource relativeSource)
         {
-            var x = new TValue();
-            x.InputValue = inputValue;
-            x.ParentValue = parentValue;
-            x.Value = customValue;
-            x.RelativeSource = relativeSource;
-            return x;
+            var literal = new TValue();
+            literal.InputValue = inputValue;
+            literal.ParentValue = parentValue;
+            literal.Value = customValue;
+            literal.RelativeSource = relativeSource;
+            return literal;
         }
 
         /// <summary>

@@ -16,12 +16,9 @@ namespace Intromat.ViewModels.Previews
         {
             Locator.CurrentMutable.Register(() => new DxMeshPreview(), typeof(IViewFor<DxMeshPreviewViewModel>));
         }
-        /// <summary>
-        /// The parameter named textureValue supplies the mesh stream.
-        /// </summary>
-        public DxMeshPreviewViewModel(NodeViewModel parent, IObservable<MeshValue> textureValue)
+        public DxMeshPreviewViewModel(NodeViewModel parent, IObservable<MeshValue> meshValue)
         {
-            MeshValue = textureValue;
+            MeshValue = meshValue;
             Parent = parent;
         }
 
