@@ -17,19 +17,18 @@ namespace Intromat.Themes
                     // The theme sits in a ResourceDictionary, so the owning window is found from
                     // the clicked element. A source that is not a FrameworkElement throws, and the
                     // exception is swallowed.
-                    CloseWind(Window.GetWindow((FrameworkElement)e.Source));
+                    CloseWindow(Window.GetWindow((FrameworkElement)e.Source));
                 }
                 catch { }
             }
         }
 
-        private void AutoMinimize_Event(Object sender, RoutedEventArgs e)
+        private void MaximizeRestore_Event(Object sender, RoutedEventArgs e)
         {
             if (e.Source != null)
             {
                 try
                 {
-                    // Despite its name, this toggles between maximize and restore.
                     MaximizeRestore(Window.GetWindow((FrameworkElement)e.Source));
                 }
                 catch { }
@@ -42,13 +41,13 @@ namespace Intromat.Themes
             {
                 try
                 {
-                    MinimizeWind(Window.GetWindow((FrameworkElement)e.Source));
+                    MinimizeWindow(Window.GetWindow((FrameworkElement)e.Source));
                 }
                 catch { }
             }
         }
 
-        public void CloseWind(Window window)
+        public void CloseWindow(Window window)
         { 
             window.Close();
         }
@@ -62,7 +61,7 @@ namespace Intromat.Themes
                 window.WindowState = WindowState.Maximized;
         }
 
-        public void MinimizeWind(Window window)
+        public void MinimizeWindow(Window window)
         {
             window.WindowState = WindowState.Minimized;
         }

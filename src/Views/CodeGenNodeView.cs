@@ -30,10 +30,10 @@ namespace Intromat.Views
     [TemplatePart(Name = "ResizeHorizontalThumb", Type = typeof(Thumb))]
     [TemplatePart(Name = "ResizeDiagonalThumb", Type = typeof(Thumb))]
     [TemplatePart(Name = "Preview", Type = typeof(ViewModelViewHost))]
-    [TemplateVisualState(Name = "Selected", GroupName = "SelectedStates")]
-    [TemplateVisualState(Name = "Unselected", GroupName = "SelectedStates")]
-    [TemplateVisualState(Name = "Collapsed", GroupName = "CollapsedStates")]
-    [TemplateVisualState(Name = "Expanded", GroupName = "CollapsedStates")]
+    [TemplateVisualState(Name = CodeGenNodeView.SelectedState, GroupName = CodeGenNodeView.SelectedVisualStatesGroup)]
+    [TemplateVisualState(Name = CodeGenNodeView.UnselectedState, GroupName = CodeGenNodeView.SelectedVisualStatesGroup)]
+    [TemplateVisualState(Name = CodeGenNodeView.CollapsedState, GroupName = CodeGenNodeView.CollapsedVisualStatesGroup)]
+    [TemplateVisualState(Name = CodeGenNodeView.ExpandedState, GroupName = CodeGenNodeView.CollapsedVisualStatesGroup)]
     public class CodeGenNodeView : NodeViewBase, IViewFor<CodeGenNodeViewModel>
     {
         #region Dependency Properties
@@ -149,17 +149,17 @@ namespace Intromat.Views
             {
                 // Captured once per activation, so the mouse handlers keep writing to the view
                 // model that was current when the view was activated.
-                var ViewModel = this.ViewModel;
+                var viewModel = this.ViewModel;
 
                 //Track mouse over state
-                this.Events().MouseEnter.Subscribe(_ => { ViewModel.IsMouseOver = true; }).DisposeWith(d);
-                this.Events().MouseLeave.Subscribe(_ => { ViewModel.IsMouseOver = false; }).DisposeWith(d);
+                this.Events().MouseEnter.Subscribe(_ => { viewModel.IsMouseOver = true; }).DisposeWith(d);
+                this.Events().MouseLeave.Subscribe(_ => { viewModel.IsMouseOver = false; }).DisposeWith(d);
 
                 //Node name / Title bar
-                this.OneWayBind(ViewModel, n => n.Name, v => v.NameLabel.Text).DisposeWith(d);
+                this.OneWayBind(viewModel, n => n.Name, v => v.NameLabel.Text).DisposeWith(d);
                 
-                this.BindList(ViewModel, vm => vm.LeftEndpoints, v => v.LeftList.ItemsSource).DisposeWith(d);
-                this.BindList(ViewModel, vm => vm.RightEndpoints, v => v.RightList.ItemsSource).DisposeWith(d);
+                this.BindList(viewModel, vm => vm.LeftEndpoints, v => v.LeftList.ItemsSource).DisposeWith(d);
+                this.BindList(viewModel, vm => vm.RightEndpoints, v => v.RightList.ItemsSource).DisposeWith(d);
 
                 // The rendered size is written into ViewModel.Size, and the next subscription
                 // copies ViewModel.Size back into the minimum size. Restoring a stored Size, or
@@ -173,15 +173,15 @@ namespace Intromat.Views
                     MinHeight = size.Height;
                 }).DisposeWith(d);
 
-                this.OneWayBind(ViewModel, vm => vm.HeaderIcon, v => v.HeaderIcon.Source, 
+                this.OneWayBind(viewModel, vm => vm.HeaderIcon, v => v.HeaderIcon.Source, 
                     (IBitmap img) => img?.ToNative())
                     .DisposeWith(d);
 
-                this.OneWayBind(ViewModel, vm => vm.NodeType, v => v.Background, 
+                this.OneWayBind(viewModel, vm => vm.NodeType, v => v.Background, 
                     ConvertNodeTypeToBrush)
                     .DisposeWith(d);
                 
-                this.OneWayBind(ViewModel, vm => vm.Preview, v => v.Preview.ViewModel)
+                this.OneWayBind(viewModel, vm => vm.Preview, v => v.Preview.ViewModel)
                     .DisposeWith(d);
             });
         }
@@ -241,7 +241,7 @@ namespace Intromat.Views
             {
                 NodeType.Special => new SolidColorBrush(Color.FromRgb(155, 0, 0)),
                 NodeType.Literal => new SolidColorBrush(Color.FromRgb(73, 73, 73)),
-                NodeType.Code => new SolidColorBrush(Color.FromRgb(0, 96, 015)),
+                NodeType.Code => new SolidColorBrush(Color.FromRgb(0, 96, 15)),
                 NodeType.Group => new SolidColorBrush(Color.FromRgb(123, 31, 162)),
                 _ => throw new Exception("Unsupported node type")
             };

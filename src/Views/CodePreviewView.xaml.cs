@@ -11,7 +11,7 @@ namespace Intromat.Views
     public partial class CodePreviewView : IViewFor<CodePreviewViewModel>
     {
         /// <summary>
-        /// Shows the view model's generated code and its compiler error side by side; both text
+        /// Shows the view model's generated code with its compiler error above it; both text
         /// blocks only follow the view model and never write back.
         /// </summary>
         public CodePreviewView()

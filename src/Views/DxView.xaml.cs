@@ -12,14 +12,11 @@ using Splat;
 namespace Intromat.Views
 {
     /// <summary>
-    /// Interaction logic for DxView.xaml
+    /// Draws a Direct3D 11 scene into a D3DImage by copying each frame into a shared texture
+    /// that is also opened as a Direct3D 9 surface.
     /// </summary>
     public partial class DxView
     {
-        /// <summary>
-        /// Draws a Direct3D 11 scene into a D3DImage by copying each frame into a shared texture
-        /// that is also opened as a Direct3D 9 surface.
-        /// </summary>
         private DxHost _dxHost;
 
         private int _backBufferWidth = -1;
@@ -32,7 +29,7 @@ namespace Intromat.Views
 
         private Texture2D _backBufferTexture;
         private Texture2D _transferBuffer;
-        private Texture2D _transferBuffer2;
+        private Texture2D _resolveBuffer;
         private bool _backBufferMultiSample = false;
 
         private RenderTargetView _backBufferView;
@@ -171,10 +168,10 @@ namespace Intromat.Views
                     // The 4x multisampled back buffer cannot be copied straight into a
                     // single-sample texture, so it is first resolved into the sRGB texture of the
                     // same size.
-                    context.ResolveSubresource(_backBufferTexture, 0, _transferBuffer2, 0, Format.B8G8R8A8_UNorm_SRgb);
+                    context.ResolveSubresource(_backBufferTexture, 0, _resolveBuffer, 0, Format.B8G8R8A8_UNorm_SRgb);
                     // The copy moves the resolved image into the shared texture, which has the
                     // non-sRGB format that Direct3D 9 opens.
-                    context.CopyResource(_transferBuffer2, _transferBuffer);
+                    context.CopyResource(_resolveBuffer, _transferBuffer);
                 }
                 else
                 {
@@ -271,10 +268,10 @@ namespace Intromat.Views
                         _transferBuffer = null;
                     }
 
-                    if (_transferBuffer2 != null)
+                    if (_resolveBuffer != null)
                     {
-                        _transferBuffer2.Dispose();
-                        _transferBuffer2 = null;
+                        _resolveBuffer.Dispose();
+                        _resolveBuffer = null;
                     }
 
                     if (_backBufferTexture != null)
@@ -336,7 +333,7 @@ namespace Intromat.Views
                         // resolve target for the multisampled back buffer
                         backBufferDesc.Format = Format.B8G8R8A8_UNorm_SRgb;
                         backBufferDesc.OptionFlags = ResourceOptionFlags.None;
-                        _transferBuffer2 = new Texture2D(d3d11Device, backBufferDesc);
+                        _resolveBuffer = new Texture2D(d3d11Device, backBufferDesc);
 
                         // The back buffer and depth buffer must both use 4 samples, because both
                         // are bound together as targets.

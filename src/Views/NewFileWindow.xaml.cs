@@ -45,10 +45,9 @@ namespace Intromat.Views
             // This builds a factory even if the user changes nothing, so OK with the default type
             // and text still produces a result.
             w.UpdateResult();
-            var r = w.ShowDialog();
             // The factory is returned only for an accepted dialog; cancel and closing the window
             // both give null.
-            return (bool) (r != null && r == true)
+            return w.ShowDialog() == true
                        ? w.Result
                        : null;
         }

@@ -71,7 +71,7 @@ namespace Intromat.Views
         private void OnDxViewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             var visual = (UIElement) sender;
-            var mousePosInModelingView = e.GetPosition(visual);
+            var mousePosition = e.GetPosition(visual);
 
             var transformMatrix = (MatrixTransform) visual.RenderTransform;
             var tmpMatrix = transformMatrix.Matrix;
@@ -80,7 +80,7 @@ namespace Intromat.Views
             double scale = e.Delta >= 0 ? 1.1 : (1.0 / 1.1); // choose appropriate scaling factor
 
             // Scaling about the cursor keeps the point under the mouse fixed while zooming.
-            tmpMatrix.ScaleAtPrepend(scale, scale, mousePosInModelingView.X, mousePosInModelingView.Y);
+            tmpMatrix.ScaleAtPrepend(scale, scale, mousePosition.X, mousePosition.Y);
             transformMatrix.Matrix = tmpMatrix;
         }
 

@@ -13,7 +13,7 @@ using SharpDX.Direct3D11;
 namespace Intromat.Views
 {
     /// <summary>
-    /// Interaktionslogik für Preview3Dview.xaml
+    /// Interaktionslogik für Preview3DView.xaml
     /// </summary>
     public partial class Preview3DView : UserControl, IViewFor<DxMeshPreviewViewModel>
     {
@@ -32,7 +32,7 @@ namespace Intromat.Views
                                    // Changes to MeshValue are observed, but the handler does
                                    // nothing with them.
                                    this.WhenAnyObservable(v => v.ViewModel.MeshValue)
-                                       .Subscribe(textureValue =>
+                                       .Subscribe(meshValue =>
                                                   {
                                                       
                                                   })
@@ -60,7 +60,7 @@ namespace Intromat.Views
         private void OnDxViewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             var visual = (UIElement) sender;
-            var mousePosInModelingView = e.GetPosition(visual);
+            var mousePosition = e.GetPosition(visual);
 
             var transformMatrix = (MatrixTransform) visual.RenderTransform;
             var tmpMatrix = transformMatrix.Matrix;
@@ -69,7 +69,7 @@ namespace Intromat.Views
 
             // Prepending the scale about the mouse point keeps that point still on screen; the
             // cast above needs RenderTransform to be a MatrixTransform.
-            tmpMatrix.ScaleAtPrepend(scale, scale, mousePosInModelingView.X, mousePosInModelingView.Y);
+            tmpMatrix.ScaleAtPrepend(scale, scale, mousePosition.X, mousePosition.Y);
             transformMatrix.Matrix = tmpMatrix;
         }
 

@@ -19,10 +19,9 @@ namespace Intromat.Views
         /// </summary>
         static ShaderFileView()
         {
-            var definition = Application.GetResourceStream(
+            using var stream = Application.GetResourceStream(
                     new Uri("Resources/HLSL-Mode.xshd", UriKind.Relative))
                 .Stream;
-            using var stream = definition;
             using XmlReader reader = new XmlTextReader(stream);
             // Registered with no file extensions, so it is found only by the name "HLSL".
             HighlightingManager.Instance.RegisterHighlighting(

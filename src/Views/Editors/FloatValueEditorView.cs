@@ -18,7 +18,7 @@ namespace Intromat.Views.Editors
             // Selects the style keyed by this exact type; its template must supply both named
             // parts.
             this.DefaultStyleKey = typeof(FloatValueEditorView);
-            this.WhenActivated(bindUI);
+            this.WhenActivated(BindUI);
         }
 
         public override void OnApplyTemplate()
@@ -30,7 +30,7 @@ namespace Intromat.Views.Editors
             _textBoxValue = GetTemplateChild("_textBoxValue") as TextBox;
         }
 
-        private void bindUI(CompositeDisposable d)
+        private void BindUI(CompositeDisposable d)
         {
             this.Bind(ViewModel, vm => vm.Value, v => v._textBoxValue.Text).DisposeWith(d);
             // The text box and slider share one Value, so moving either one updates the other.

@@ -26,15 +26,13 @@ namespace Intromat.Views.Editors
 
                 // Lists every TextureAddressMode value, so the choices track the enum with no
                 // hand-kept list.
-                var adressModes = ((TextureAddressMode[])Enum.GetValues(typeof(TextureAddressMode))
-                 .Cast<TextureAddressMode>()).ToArray();
+                var addressModes = Enum.GetValues<TextureAddressMode>();
 
                 // Item sources are set on activation, which relies on OnApplyTemplate having
                 // filled the combo box fields first.
-                _comboBoxAddress.ItemsSource = adressModes;
+                _comboBoxAddress.ItemsSource = addressModes;
 
-                var filterTypes = ((Filter[])Enum.GetValues(typeof(Filter)))
-                    .Cast<Filter>();
+                var filterTypes = Enum.GetValues<Filter>();
 
                 _comboBoxFilter.ItemsSource = filterTypes;
                 // SelectedItem is typed as object, so the enum values pass through the binding
