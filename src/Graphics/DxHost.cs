@@ -35,13 +35,13 @@ namespace Intromat.Graphics
 
         public DxHost()
         {
-            const DeviceCreationFlags renderThreadDeviceFlags =
+            const DeviceCreationFlags debugDeviceFlags =
                 DeviceCreationFlags.Debug;
             // This device is created on the constructing thread, not on the render thread. Without
             // the Direct3D debug layer the Debug flag fails, so the device is made without it.
             try
             {
-                Device = new Device(DriverType.Hardware, renderThreadDeviceFlags);
+                Device = new Device(DriverType.Hardware, debugDeviceFlags);
             }
             catch (SharpDX.SharpDXException)
             {

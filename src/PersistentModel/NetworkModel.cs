@@ -6,7 +6,7 @@ namespace Intromat.PersistentModel;
 /// <summary>
 /// Nodes load before connections and metadata, which point to them by Guid.
 /// </summary>
-[XmlRoot("Network", Namespace = NodeModelBase._namespace)]
+[XmlRoot("Network", Namespace = NodeModelBase.XmlNamespace)]
 public class NetworkModel
 {
 	[XmlElement] public NodeCollectionModel Nodes { get; set; } = new();

@@ -32,7 +32,7 @@ public class NodeCollectionModel : IXmlSerializable
     
 	static NodeCollectionModel()
 	{
-		_nameSpaces.Add(string.Empty, NodeModelBase._namespace);
+		_nameSpaces.Add(string.Empty, NodeModelBase.XmlNamespace);
 		// Saved files declare the schema-instance namespace with the "x" prefix.
 		_nameSpaces.Add("x", "http://www.w3.org/2001/XMLSchema-instance");
 	}

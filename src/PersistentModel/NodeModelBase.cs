@@ -19,8 +19,7 @@ public abstract class NodeModelBase
 	/// <summary>
 	/// Every persisted root element and the default save namespace use this URI.
 	/// </summary>
-	public const string _namespace = "http://xmlns.example/intromat";
-	public const string XmlNamespace = _namespace;
+	public const string XmlNamespace = "http://xmlns.example/intromat";
 
 	public abstract CodeGenNodeViewModel CreateViewModel();
 }

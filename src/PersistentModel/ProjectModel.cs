@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace Intromat.PersistentModel;
 
-[XmlRoot("Project", Namespace = NodeModelBase._namespace)]
+[XmlRoot("Project", Namespace = NodeModelBase.XmlNamespace)]
 public class ProjectModel
 {
 	[XmlAttribute] public string Name { get; set; } = null!;

@@ -311,9 +311,9 @@ class ProjectSerializer
 			await SaveModel(subFolderVm);
 		}
 
-		foreach (var documentVm in folderVm.Files.Items)
+		foreach (var fileVm in folderVm.Files.Items)
 		{
-			await SaveModel(documentVm);
+			await SaveModel(fileVm);
 		}
 	}
 
@@ -334,8 +334,8 @@ class ProjectSerializer
 				await using (var writer = new XmlTextWriter(stream, System.Text.Encoding.UTF8)
 					{Formatting = Formatting.Indented})
 				{
-					var moduleSerializer = new XmlSerializer(typeof(NetworkModel));
-					moduleSerializer.Serialize(writer, network, _nameSpaces);
+					var networkSerializer = new XmlSerializer(typeof(NetworkModel));
+					networkSerializer.Serialize(writer, network, _nameSpaces);
 				}
 				break;
 			case ShaderFileViewModel shaderVm:

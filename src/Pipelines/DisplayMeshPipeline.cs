@@ -52,7 +52,7 @@ namespace Intromat.Pipelines
 
             _context = context;
 
-            // Create test sampler
+            // Create sampler
             var descSampler = new SamplerStateDescription()
             {
                 Filter = Filter.MinMagMipLinear,

@@ -49,7 +49,7 @@ namespace Intromat.Pipelines
 
             _context = context;
 
-            // Create test sampler
+            // Create sampler
             var descSampler = new SamplerStateDescription()
             {
                 Filter = Filter.MinMagMipLinear,

@@ -9,7 +9,7 @@ namespace Intromat.PersistentModel.Nodes;
 /// <summary>
 /// The root element name is the key NodeCollectionModel uses to pick this type when reading.
 /// </summary>
-[XmlRoot("Group", Namespace = NodeModelBase._namespace)]
+[XmlRoot("Group", Namespace = NodeModelBase.XmlNamespace)]
 public class GroupModel : NodeModelBase
 {
 	public List<GroupEndpointModel> Inputs { get; set; } = new();

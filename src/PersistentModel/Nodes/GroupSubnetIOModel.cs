@@ -8,7 +8,7 @@ namespace Intromat.PersistentModel.Nodes;
 /// On load the view model reads IsEntrance to decide whether this node is the subnet's entrance or
 /// its exit.
 /// </summary>
-[XmlRoot("GroupSubnetIO", Namespace = NodeModelBase._namespace)]
+[XmlRoot("GroupSubnetIO", Namespace = NodeModelBase.XmlNamespace)]
 public class GroupSubnetIOModel : NodeModelBase
 {
 	[XmlAttribute] public bool IsEntrance { get; set; }
